@@ -1,0 +1,30 @@
+namespace obnorix
+{
+    /// <summary>
+    /// Keys of the screen-to-screen transitions.
+    /// </summary>
+    public enum TransitionEvents
+    {
+        ANIMATE_CLUE_METER_IN,
+        ANIMATE_GRID_IN,
+        GO_BACK_TO_MAIN_MENU,
+        GO_BACK_TO_MAIN_MENU_FROM_MULTIPLAYER,
+        HIDE_LEVEL_MENU,
+        HIDE_LEVEL_MENU_TO_GAME,
+        HIDE_LEVEL_MENU_TO_PACK_MENU,
+        HIDE_PACK_MENU,
+        HIDE_PACK_MENU_TO_LEVEL_MENU,
+        HIDE_PACK_MENU_TO_MAIN_MENU,
+        JUMP_TO_DAILY_PUZZLE_FROM_MAIN_MENU,
+        JUMP_TO_FIRST_PUZZLE_FROM_MAIN_MENU,
+        SHOW_LEVEL_MENU_FROM_GAME,
+        SHOW_LEVEL_MENU_FROM_PACK_MENU,
+        SHOW_MAIN_MENU_FROM_GAME,
+        SHOW_MAIN_MENU_FROM_PACK_MENU,
+        SHOW_MAIN_MENU_FROM_PRELOADER,
+        SHOW_PACK_MENU_FROM_LEVEL_MENU,
+        SHOW_PACK_MENU_FROM_MAIN_MENU,
+        SHOW_SETTINGS,
+        SHOW_START_PUZZLE_OVERLAY
+    }
+}

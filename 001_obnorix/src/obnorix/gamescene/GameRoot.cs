@@ -1,0 +1,39 @@
+using System;
+using System.Collections;
+using UnityEngine;
+using strange.extensions.context.impl;
+
+namespace obnorix.gamescene
+{
+    /// <summary>
+    /// The game's context view: creates GameRootContext when it wakes, and hosts the coroutines
+    /// behind DelayAndCall.
+    /// </summary>
+    public class GameRoot : ContextView
+    {
+        private static GameRoot instance;
+
+        void Awake()
+        {
+            instance = this;
+            context = new GameRootContext(this);
+        }
+
+        /// <summary>
+        /// Runs the action on the game loop once the given seconds have passed.
+        /// </summary>
+        public static void DelayAndCall(float seconds, Action action)
+        {
+            instance.StartCoroutine(DelayAndCallRoutine(seconds, action));
+        }
+
+        private static IEnumerator DelayAndCallRoutine(float seconds, Action action)
+        {
+            yield return new WaitForSeconds(seconds);
+            if (action != null)
+            {
+                action();
+            }
+        }
+    }
+}

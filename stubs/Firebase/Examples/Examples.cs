@@ -1,0 +1,7 @@
+// Stand-in for the Firebase samples' Firebase.Examples namespace: AnalyticsManagerView imports it and uses nothing from it.
+namespace Firebase.Examples
+{
+    internal static class ExamplesNamespace
+    {
+    }
+}

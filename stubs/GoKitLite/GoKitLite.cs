@@ -1,0 +1,135 @@
+// Stand-in for Prime31's GoKitLite (no engine here): scale and local-position tweens advanced on the engine loop.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Prime31.GoKitLite
+{
+    public enum EaseType
+    {
+        Linear,
+        BackIn,
+        BackOut
+    }
+
+    public class GoKitLite
+    {
+        static GoKitLite singleton;
+        readonly List<Tween> live = new List<Tween>();
+        bool pumping;
+
+        public static GoKitLite instance { get { return singleton ?? (singleton = new GoKitLite()); } }
+
+        public Tween scaleTo(Transform transform, float duration, Vector3 targetScale, bool isRelative = false)
+        {
+            return Add(new Tween(transform, duration, targetScale, isRelative, () => transform.localScale, v => transform.localScale = v));
+        }
+
+        public Tween localPositionTo(Transform transform, float duration, Vector3 targetPosition, bool isRelative = false)
+        {
+            return Add(new Tween(transform, duration, targetPosition, isRelative, () => transform.localPosition, v => transform.localPosition = v));
+        }
+
+        Tween Add(Tween tween)
+        {
+            live.Add(tween);
+            if (!pumping)
+            {
+                pumping = true;
+                Engine.Post(Tick);
+            }
+            return tween;
+        }
+
+        void Tick()
+        {
+            foreach (var tween in live.ToArray())
+            {
+                bool done;
+                try { done = tween.Advance(Time.deltaTime); }
+                catch (Exception e) { Debug.LogException(e); done = true; }
+                if (done)
+                    live.Remove(tween);
+            }
+            pumping = live.Count > 0;
+            if (pumping)
+                Engine.Post(Tick);
+        }
+
+        public class Tween
+        {
+            readonly Transform transform;
+            readonly float duration;
+            readonly Vector3 target;
+            readonly bool isRelative;
+            readonly Func<Vector3> get;
+            readonly Action<Vector3> set;
+            EaseType easeType;
+            float delay, elapsed;
+            Action<Transform> onComplete;
+            bool started;
+            Vector3 start, end;
+
+            internal Tween(Transform transform, float duration, Vector3 target, bool isRelative, Func<Vector3> get, Action<Vector3> set)
+            {
+                this.transform = transform;
+                this.duration = duration;
+                this.target = target;
+                this.isRelative = isRelative;
+                this.get = get;
+                this.set = set;
+            }
+
+            public Tween setEaseType(EaseType easeType)
+            {
+                this.easeType = easeType;
+                return this;
+            }
+
+            public Tween setDelay(float delay)
+            {
+                this.delay = delay;
+                return this;
+            }
+
+            public Tween setCompletionHandler(Action<Transform> onComplete)
+            {
+                this.onComplete = onComplete;
+                return this;
+            }
+
+            internal bool Advance(float dt)
+            {
+                if (transform == null)
+                    return true;
+                elapsed += dt;
+                if (elapsed < delay)
+                    return false;
+                if (!started)
+                {
+                    started = true;
+                    start = get();
+                    end = isRelative ? start + target : target;
+                }
+                float t = duration <= 0 ? 1f : Math.Min(1f, (elapsed - delay + 1e-4f) / duration);
+                set(start + (end - start) * Ease(t));
+                if (t < 1f)
+                    return false;
+                if (onComplete != null)
+                    onComplete(transform);
+                return true;
+            }
+
+            float Ease(float t)
+            {
+                const float s = 1.70158f;
+                switch (easeType)
+                {
+                    case EaseType.BackIn: return t * t * ((s + 1) * t - s);
+                    case EaseType.BackOut: t -= 1; return t * t * ((s + 1) * t + s) + 1;
+                    default: return t;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the Stores namespace: PurchasesMediator imports it and uses nothing from it.
+namespace Stores
+{
+    internal static class StoresNamespace
+    {
+    }
+}

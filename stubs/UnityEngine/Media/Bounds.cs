@@ -1,0 +1,15 @@
+// Stand-in for Unity's UnityEngine.Bounds (no engine here): a box by its centre and size, as a sprite reports it.
+namespace UnityEngine
+{
+    public struct Bounds
+    {
+        public Bounds(Vector3 center, Vector3 size)
+        {
+            this.center = center;
+            this.size = size;
+        }
+
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; }
+    }
+}

@@ -1,0 +1,37 @@
+// Stand-in for Unity's UnityEngine.WWW: a real GET, or POST when given a body (see WebTransport).
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine.Networking;
+
+namespace UnityEngine
+{
+    public class WWW : CustomYieldInstruction
+    {
+        byte[] received = new byte[0];
+
+        public WWW(string url) : this(url, null, null) { }
+
+        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+        {
+            this.url = url;
+            WebTransport.Start(url, postData == null ? "GET" : "POST", postData, headers, answer =>
+            {
+                received = answer.data;
+                error = answer.networkError ?? (answer.code >= 400 ? answer.code + " " + answer.reason : null);
+                isDone = true;
+            });
+        }
+
+        public string url { get; private set; }
+        public bool isDone { get; private set; }
+        public string error { get; private set; }
+        public byte[] bytes { get { return received; } }
+        public string text { get { return Encoding.UTF8.GetString(received); } }
+        public override bool keepWaiting { get { return !isDone; } }
+
+        public void LoadImageIntoTexture(Texture2D texture)
+        {
+            texture.LoadImage(received);
+        }
+    }
+}

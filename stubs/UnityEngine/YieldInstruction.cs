@@ -1,0 +1,13 @@
+// Stand-in for Unity's yield instructions (no engine here): YieldInstruction, WaitForSeconds, WaitForEndOfFrame.
+namespace UnityEngine
+{
+    public class YieldInstruction { }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+}

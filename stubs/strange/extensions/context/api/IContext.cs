@@ -1,0 +1,12 @@
+// Stand-in for StrangeIoC's strange.extensions.context.api.IContext.
+namespace strange.extensions.context.api
+{
+    public interface IContext
+    {
+        IContext Start();
+        void Launch();
+        object GetContextView();
+        void AddView(object view);
+        void RemoveView(object view);
+    }
+}

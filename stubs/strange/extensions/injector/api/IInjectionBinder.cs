@@ -1,0 +1,18 @@
+// Stand-in for StrangeIoC's strange.extensions.injector.api.IInjectionBinder.
+using System;
+
+namespace strange.extensions.injector.api
+{
+    public interface IInjectionBinder
+    {
+        IInjectionBinding Bind<T>();
+        IInjectionBinding Bind(Type type);
+        void Unbind<T>();
+        void Unbind(Type type, object name);
+        T GetInstance<T>();
+        T GetInstance<T>(object name);
+        object GetInstance(Type type);
+        object GetInstance(Type type, object name);
+        void Inject(object target);
+    }
+}
