@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using strange.extensions.signal.impl;
@@ -7,7 +8,8 @@ namespace obnorix.gamescene
 {
     /// <summary>
     /// A prompt with a title, a message and one or two buttons. A button closes the prompt and
-    /// then runs its handler; OverlayMediator hears the close through sigCloseOverlay.
+    /// then runs its handler; OverlayMediator hears the close through sigCloseOverlay and starts
+    /// the hide animation.
     /// </summary>
     public class GenericOverlayPromptView : MonoBehaviour
     {
@@ -20,7 +22,12 @@ namespace obnorix.gamescene
         public Text button2Label;
         public Signal sigCloseOverlay = new Signal();
 
-        private bool shown;
+        /// <summary>
+        /// Time the hide animation takes before the prompt is switched off.
+        /// </summary>
+        public float hideSeconds = 0.5f;
+
+        private bool open;
         private Action button1Handler;
         private Action button2Handler;
 
@@ -29,7 +36,7 @@ namespace obnorix.gamescene
             button1.sigPressed.AddListener(HandleButton1);
             button2.sigPressed.AddListener(HandleButton2);
             // Starts hidden, unless it was asked to show before it first woke.
-            if (!shown)
+            if (!open)
             {
                 viewGameObject.SetActive(false);
             }
@@ -48,7 +55,7 @@ namespace obnorix.gamescene
             this.button1Handler = button1Handler;
             this.button2Handler = button2Handler;
 
-            shown = true;
+            open = true;
             viewGameObject.SetActive(true);
             Animator anim = GetComponent<Animator>();
             if (anim != null && anim.isInitialized)
@@ -68,22 +75,35 @@ namespace obnorix.gamescene
         }
 
         /// <summary>
-        /// The mediator starts the hide animation; with no animator to play it the prompt hides at
-        /// once. The handler runs last, so it may show another prompt.
+        /// The handler runs last, so it may show another prompt.
         /// </summary>
         private void Close(Action handler)
         {
+            if (!open)
+            {
+                return;
+            }
+            open = false;
             button1Handler = null;
             button2Handler = null;
             sigCloseOverlay.Dispatch();
-            Animator anim = GetComponent<Animator>();
-            if (anim == null || !anim.isInitialized)
-            {
-                viewGameObject.SetActive(false);
-            }
+            StartCoroutine(HideWhenAnimated());
             if (handler != null)
             {
                 handler();
+            }
+        }
+
+        private IEnumerator HideWhenAnimated()
+        {
+            Animator anim = GetComponent<Animator>();
+            if (anim != null && anim.isInitialized)
+            {
+                yield return new WaitForSeconds(hideSeconds);
+            }
+            if (!open)
+            {
+                viewGameObject.SetActive(false);
             }
         }
     }

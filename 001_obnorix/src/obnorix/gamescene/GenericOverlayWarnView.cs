@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using strange.extensions.signal.impl;
@@ -7,7 +8,8 @@ namespace obnorix.gamescene
 {
     /// <summary>
     /// An alert with a message and one button. The button closes the alert and then runs its
-    /// handler; OverlayMediator hears the close through sigCloseOverlay.
+    /// handler; OverlayMediator hears the close through sigCloseOverlay and starts the hide
+    /// animation.
     /// </summary>
     public class GenericOverlayWarnView : MonoBehaviour
     {
@@ -18,14 +20,19 @@ namespace obnorix.gamescene
         public Text buttonLabel;
         public Signal sigCloseOverlay = new Signal();
 
-        private bool shown;
+        /// <summary>
+        /// Time the hide animation takes before the alert is switched off.
+        /// </summary>
+        public float hideSeconds = 0.5f;
+
+        private bool open;
         private Action buttonHandler;
 
         void Awake()
         {
             button.sigPressed.AddListener(HandleButton);
             // Starts hidden, unless it was asked to show before it first woke.
-            if (!shown)
+            if (!open)
             {
                 viewGameObject.SetActive(false);
             }
@@ -38,7 +45,7 @@ namespace obnorix.gamescene
             this.buttonLabel.text = buttonLabel ?? string.Empty;
             this.buttonHandler = buttonHandler;
 
-            shown = true;
+            open = true;
             viewGameObject.SetActive(true);
             Animator anim = GetComponent<Animator>();
             if (anim != null && anim.isInitialized)
@@ -48,22 +55,35 @@ namespace obnorix.gamescene
         }
 
         /// <summary>
-        /// With no animator to play the mediator's hide animation the alert hides at once. The
-        /// handler runs last, so it may show another alert.
+        /// The handler runs last, so it may show another alert.
         /// </summary>
         private void HandleButton()
         {
+            if (!open)
+            {
+                return;
+            }
             Action handler = buttonHandler;
+            open = false;
             buttonHandler = null;
             sigCloseOverlay.Dispatch();
-            Animator anim = GetComponent<Animator>();
-            if (anim == null || !anim.isInitialized)
-            {
-                viewGameObject.SetActive(false);
-            }
+            StartCoroutine(HideWhenAnimated());
             if (handler != null)
             {
                 handler();
+            }
+        }
+
+        private IEnumerator HideWhenAnimated()
+        {
+            Animator anim = GetComponent<Animator>();
+            if (anim != null && anim.isInitialized)
+            {
+                yield return new WaitForSeconds(hideSeconds);
+            }
+            if (!open)
+            {
+                viewGameObject.SetActive(false);
             }
         }
     }
