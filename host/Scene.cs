@@ -72,7 +72,7 @@ namespace Host
         static readonly Assembly game = typeof(UnityEngine.Object).Assembly;
         static readonly List<Component> sceneLevel = new List<Component>();
 
-        public static void LoadGame()
+        public static GameObject LoadGame()
         {
             var root = Root();
             foreach (var name in GameObjects)
@@ -81,11 +81,13 @@ namespace Host
                 if (type != null && !sceneLevel.Any(type.IsInstanceOfType))
                     Add(root.transform, type);
             }
+            return root;
         }
 
+        /// <summary>The QA tool's scene: the game's, with the tool over it.</summary>
         public static void LoadQATool()
         {
-            var root = Root();
+            var root = LoadGame();
             var qa = Add(root.transform, Need("obnorix.qatool.QAToolRoot"), "QATool");
             Add(qa != null ? qa.transform : root.transform, Need("obnorix.qatool.QAToolView"), "QAToolView");
         }

@@ -75,14 +75,14 @@ namespace obnorix
         }
 
 		/// <summary>
-		/// Must run after gamePuzzleData is loaded; Add throws if two indexes map to the same pack
-		/// id or if it is called twice.
+		/// Must run after gamePuzzleData is loaded; packs already loaded are kept, and Add throws
+		/// if two indexes map to the same pack id or if packsState was not emptied first.
 		/// </summary>
 		public void InitGamePuzzleData()
 		{
             foreach (string key in gamePuzzleData.packIDs.Values)
             {
-                packsPuzzle.Add(key, new PackPuzzleData());
+                packsPuzzle.TryAdd(key, new PackPuzzleData());
                 packsState.Add(key, new PackStateData());
             }
 		}
