@@ -69,6 +69,13 @@ namespace Host
             ["TopBarView.replay_diamonds"] = 3,
         };
 
+        /// <summary>Strings set in the scene, by object and field: the keys the settings toggles keep their state under.</summary>
+        static readonly Dictionary<string, string> Strings = new Dictionary<string, string>
+        {
+            ["musicToggle.DATA_KEY"] = "MUTE_MUSIC",
+            ["sfxToggle.DATA_KEY"] = "MUTE_SFX",
+        };
+
         static readonly Assembly game = typeof(UnityEngine.Object).Assembly;
         static readonly List<Component> sceneLevel = new List<Component>();
 
@@ -224,7 +231,7 @@ namespace Host
             else if (t == typeof(string))
             {
                 if (value == null)
-                    f.SetValue(target, "");
+                    f.SetValue(target, Strings.TryGetValue(owner.name + "." + f.Name, out var text) ? text : "");
             }
             else if (t.IsClass && !t.IsAbstract && !EngineType(t) && UnitySerializable(t) && !chain.Contains(t) && t.GetConstructor(Type.EmptyTypes) != null)
             {

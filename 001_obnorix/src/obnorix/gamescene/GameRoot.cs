@@ -6,8 +6,8 @@ using strange.extensions.context.impl;
 namespace obnorix.gamescene
 {
     /// <summary>
-    /// The game's context view: creates GameRootContext when it wakes, and hosts the coroutines
-    /// behind DelayAndCall.
+    /// The game's context view: takes the saved mute settings and creates GameRootContext when it
+    /// wakes, before the scene's sounds do, and hosts the coroutines behind DelayAndCall.
     /// </summary>
     public class GameRoot : ContextView
     {
@@ -16,6 +16,8 @@ namespace obnorix.gamescene
         void Awake()
         {
             instance = this;
+            GameData.MUTE_MUSIC = UserData.GetValue(UserData.MUTE_MUSIC);
+            GameData.MUTE_SFX = UserData.GetValue(UserData.MUTE_SFX);
             context = new GameRootContext(this);
         }
 
