@@ -17,20 +17,9 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        public const float PlaySeconds = 2f;
-
-        public static bool isSupported { get { return true; } }
-        public static bool isInitialized { get; private set; }
-
-        public static void Initialize(string gameId, bool testMode = false)
-        {
-            Debug.Log("Advertisement.Initialize " + gameId + (testMode ? " test" : ""));
-            isInitialized = true;
-        }
+        const float PlaySeconds = 2f;
 
         public static bool IsReady(string placementId = null) { return true; }
-
-        public static void Show(ShowOptions options) { Show(null, options); }
 
         public static void Show(string placementId = null, ShowOptions options = null)
         {

@@ -33,8 +33,7 @@ namespace UnityEngine.Purchasing
                     return;
                 }
                 Debug.Log("UnityPurchasing.InitiatePurchase " + product.definition.id + ": paid (test)");
-                product.transactionID = Guid.NewGuid().ToString("N");
-                product.receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"" + product.transactionID + "\",\"Payload\":\"\"}";
+                product.receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"" + Guid.NewGuid().ToString("N") + "\",\"Payload\":\"\"}";
                 Engine.Post(() => listener.ProcessPurchase(new PurchaseEventArgs(product)));
             }
 

@@ -1,0 +1,177 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using obnorix;
+using obnorix.gamescene;
+using strange.extensions.context.api;
+using strange.extensions.dispatcher.eventdispatcher.api;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+/// <summary>The shop (J8), video-ad clues (J5) and the December daily puzzle (J9).</summary>
+public class ShopTests : IClassFixture<ShopTests.Server>
+{
+    const string Vault = "GameRoot/PackMenuView/menuContainer/menuItemPrefab(Clone)#12";
+    const string Clue = "GameRoot/ClueMeterView/clueButton";
+    readonly Server server;
+
+    public ShopTests(Server server) { this.server = server; }
+
+    [Fact]
+    public void UnpaidPackStaysLockedAndRestoreUnlocksNothing()
+    {
+        var folder = Prepared(12);
+        var script = "wait 15; tap GameRoot/GameView/mainMenuView/playButton; wait 3; call " + Vault
+            + " SelectPack; wait 3; show " + Vault + "; show GameRoot/OverlayView/warnView/message";
+        var online = HostRun.Run("game", script, folder, server.Url);
+        Assert.Contains("UnityPurchasing.InitiatePurchase book13_1: unpaid", online);
+        Assert.Contains("\"Your payment has been declined.", online);
+        Assert.Contains("priceLabel (0, 0) \"GET\"", online);
+        Assert.DoesNotContain("RESTORED PACK", online);
+        // Offline the store is never created, so the same tap is refused before any purchase.
+        var offline = HostRun.Run("game", script, folder);
+        Assert.DoesNotContain("UnityPurchasing", offline);
+        Assert.Contains("\"Your payment could not be completed, you have not been charged.\"", offline);
+        Assert.False(SavedState(folder).purchasedPacks["vault"]);
+    }
+
+    [Fact]
+    public void PaidAnswerUnlocksThatPackAndNoOther()
+    {
+        if (Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA") == null)
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", HostRun.NewFolder());
+        Environment.SetEnvironmentVariable("GAME_SERVER", server.Url);
+        Engine.BeginLoad();
+        var go = new GameObject("GameRoot");
+        try
+        {
+            var root = go.AddComponent<GameRoot>();
+            Engine.EndLoad();
+            var binder = ((GameRootContext)root.context).injectionBinder;
+            var dispatcher = (IEventDispatcher)binder.GetInstance<IEventDispatcher>(ContextKeys.CONTEXT_DISPATCHER);
+            var puzzleData = binder.GetInstance<PuzzleData>();
+            dispatcher.Dispatch(CommandEvents.PRELOAD_GAME_COMMAND, root);
+            Engine.RunFor(15);
+            puzzleData.gamePuzzleState.completedLevelsById["clocks"] = puzzleData.gamePuzzleData.totalLevels["clocks"];
+
+            StandardPurchasingModule.PayNextPurchaseForTest();
+            dispatcher.Dispatch(CommandEvents.SELECT_PACK_COMMAND, new LoadPackVO(12, "vault", 0));
+            Engine.RunFor(3);
+
+            var saved = SavedState(Application.persistentDataPath);
+            Assert.Equal(new[] { "vault" }, saved.purchasedPacks.Where(p => p.Value).Select(p => p.Key));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_SERVER", null);
+            UnityEngine.Object.Destroy(go);
+            Engine.Frame();
+        }
+    }
+
+    [Fact]
+    public void VideoCluesCountTheDayAndStopAtTheCap()
+    {
+        var today = DateTime.Today.ToString("d");
+        var folder = Prepared(1, today + "|" + (GameData.MAX_VIDEOS_PER_DAY - 1));
+        var output = HostRun.Run("game", "wait 15; tap GameRoot/GameView/mainMenuView/playButton; wait 3; call "
+            + "GameRoot/PackMenuView/menuContainer/menuItemPrefab(Clone)#1 SelectPack; wait 3; "
+            + "tap GameRoot/LevelMenuView/menuContainer/levelItemPrefab(Clone)/itemButton; wait 5; tap " + Clue
+            + "; wait 4; show GameRoot/ClueMeterView/cluesLabel; tap " + Clue + "; wait 2; tap " + Clue + "; wait 2; tap "
+            + Clue + "; wait 2; tap " + Clue + "; wait 4; show GameRoot/ClueMeterView/cluesLabel", folder);
+        var shown = output.Split('\n').Where(l => l.Contains("cluesLabel (")).ToArray();
+        Assert.Equal(new[] { "cluesLabel (0, 0) \"3\"", "cluesLabel (0, 0) \"0\"" }, shown.Select(l => l.Trim()));
+        Assert.Single(output.Split('\n'), l => l.StartsWith("Advertisement.Show"));
+        Assert.Contains("You have watched all of today's videos.", output);
+        Assert.Contains("\"VIDEO_COUNT\":\"" + today + "|" + GameData.MAX_VIDEOS_PER_DAY + "\"",
+            File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
+    }
+
+    [Fact]
+    public void DailyButtonOpensTheHolidayLevelForTheDay()
+    {
+        var output = HostRun.Run("game", "wait 15; show GameRoot/GameView/mainMenuView/dailyPuzzleButton; "
+            + "tap GameRoot/GameView/mainMenuView/dailyPuzzleButton; wait 5; show GameRoot/GameView");
+        if (DateTime.Now.Month != 12)
+        {
+            Assert.Contains("no object at GameRoot/GameView/mainMenuView/dailyPuzzleButton", output);
+            return;
+        }
+        Assert.Contains("packTitle (0, 0) \"DECEMBER MYSTERIES\"", output);
+        Assert.Contains("levelNumber (0, 0) \"Puzzle " + DateTime.Now.Day + "\"", output);
+    }
+
+    /// <summary>A player's folder with the first packs complete, past the tutorials, with the day's video count.</summary>
+    static string Prepared(int packsDone, string videoCount = "")
+    {
+        var folder = HostRun.NewFolder();
+        var data = ProtoLoader.deserializeProtoObject<GamePacksData>(Encryption.Decrypt(File.ReadAllBytes(
+            Path.Combine(HostRun.Root, "001_obnorix", "StreamingAssets", "data", "abcpacks.bytes"))));
+        var state = new GamePacksState();
+        foreach (var pack in data.packIDs)
+        {
+            state.completedLevelsById[pack.Value] = pack.Key >= 0 && pack.Key < packsDone ? data.totalLevels[pack.Value] : 0;
+            state.purchasedPacks[pack.Value] = false;
+        }
+        File.WriteAllBytes(Path.Combine(folder, "abcpackstate.bytes"), Encryption.Encrypt(ProtoLoader.serializeProtoObject(state)));
+        File.WriteAllText(Path.Combine(folder, "PlayerPrefs.json"),
+            "{\"ints\":{\"PLAYED_FIRST_PUZZLE\":1,\"SHOW_VIDEO_TUTORIAL\":1},\"floats\":{},\"strings\":{\"VIDEO_COUNT\":\"" + videoCount + "\"}}");
+        return folder;
+    }
+
+    static GamePacksState SavedState(string folder)
+    {
+        return ProtoLoader.deserializeProtoObject<GamePacksState>(Encryption.Decrypt(File.ReadAllBytes(Path.Combine(folder, "abcpackstate.bytes"))));
+    }
+
+    /// <summary>The game server stand-in, on a free port for this class's tests.</summary>
+    public sealed class Server : IDisposable
+    {
+        readonly Process process;
+        public readonly string Url;
+
+        public Server()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Url = "http://127.0.0.1:" + port + "/";
+            process = Process.Start(new ProcessStartInfo("dotnet", "run --project \"" + Path.Combine(HostRun.Root, "stubs", "server") + "\" -- " + port)
+            {
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                UseShellExecute = false,
+            });
+            process.ErrorDataReceived += (s, e) => { };
+            process.OutputDataReceived += (s, e) => { };
+            process.BeginErrorReadLine();
+            process.BeginOutputReadLine();
+            using var client = new HttpClient();
+            for (int i = 0; i < 600 && !process.HasExited; i++)
+            {
+                try
+                {
+                    client.GetStringAsync(Url + "config").Wait();
+                    return;
+                }
+                catch (AggregateException)
+                {
+                    System.Threading.Thread.Sleep(100);
+                }
+            }
+            throw new InvalidOperationException("the server stand-in did not start");
+        }
+
+        public void Dispose()
+        {
+            process.Kill(true);
+            process.Dispose();
+        }
+    }
+}
