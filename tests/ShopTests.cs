@@ -32,6 +32,8 @@ public class ShopTests : IClassFixture<ShopTests.Server>
         Assert.Contains("UnityPurchasing.InitiatePurchase book13_1: unpaid", online);
         Assert.Contains("\"Your payment has been declined.", online);
         Assert.Contains("priceLabel (0, 0) \"GET\"", online);
+        // On this platform the restore is the store's start-up pass over receipts: it runs and restores nothing.
+        Assert.Contains("UnityPurchasing.Initialize", online);
         Assert.DoesNotContain("RESTORED PACK", online);
         // Offline the store is never created, so the same tap is refused before any purchase.
         var offline = HostRun.Run("game", script, folder);
