@@ -38,7 +38,7 @@ namespace GameServer
                 grid = string.Join(",", level.ColumnOrder()),
                 commonWords = level.targetWords,
                 otherWords = level.extraWords,
-                words = level.targetWords.Concat(level.extraWords).ToArray(),
+                words = level.targetWords.Union(level.extraWords).ToArray(),
                 createdAt = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fffZ"),
             };
             game.owner.id = userId;

@@ -13,8 +13,8 @@ namespace GameServer
         public string[] extraWords;
 
         /// <summary>
-        /// The letters transposed, as the client expects them: its create and load commands turn
-        /// the comma list back with a stride of 4, so the game gets the level's own grid string.
+        /// The letters transposed: the client's create and load commands transpose the comma list
+        /// back (stride 4), so the game gets the level's own grid string.
         /// </summary>
         public IEnumerable<string> ColumnOrder()
         {

@@ -52,7 +52,7 @@ namespace GameServer
                 Console.Error.WriteLine("usage: dotnet run --project stubs/server -- PORT");
                 return 2;
             }
-            List<Level> levels = LevelSource.Load(LevelSource.FindSourceDir());
+            List<Level> levels = LevelSource.Load(LevelSource.FindDataDir());
             store = new GameStore(levels);
 
             var listener = new HttpListener();
