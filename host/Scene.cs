@@ -57,9 +57,11 @@ namespace Host
             ["TestClueMeter"] = new[] { "ClueMeterView" },
         };
 
-        /// <summary>Arrays the code indexes past their first element (three stars, three diamonds).</summary>
+        /// <summary>Arrays the code indexes past their first element (three stars, three diamonds), and
+        /// text arrays the scene fills (each element holds its own name).</summary>
         static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int>
         {
+            ["SoundsManagerView.detectiveMessages"] = 1,
             ["WordCountPopupView.stars"] = 3,
             ["WordCountPopupView.diamonds"] = 3,
             ["WordCountPopupView.topBarStars"] = 3,
@@ -203,10 +205,10 @@ namespace Host
                 var element = t.GetElementType();
                 if (value != null && ((Array)value).Length > 0 || !UnitySerializable(element))
                     return;
-                int n = typeof(UnityEngine.Object).IsAssignableFrom(element) ? ArraySizes.TryGetValue(key, out var size) ? size : 1 : 0;
+                int n = ArraySizes.TryGetValue(key, out var size) ? size : typeof(UnityEngine.Object).IsAssignableFrom(element) ? 1 : 0;
                 var array = Array.CreateInstance(element, n);
                 for (int i = 0; i < n; i++)
-                    array.SetValue(Make(element, key, f.Name + "[" + i + "]", owner, chain), i);
+                    array.SetValue(element == typeof(string) ? f.Name + "[" + i + "]" : Make(element, key, f.Name + "[" + i + "]", owner, chain), i);
                 f.SetValue(target, array);
             }
             else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))

@@ -142,7 +142,7 @@ namespace obnorix.gamescene
 			int stars = puzzleData.GetStarsCount();
 			bool diamond = puzzleData.HasDiamond();
 
-			view.ShowData(stars, puzzleData.level.wordsFound.Count, true, diamond);
+			view.ShowData(stars, puzzleData.level.wordsFound.Count, true, diamond, true);
 		}
 
 		private void HandleNewPuzzle()

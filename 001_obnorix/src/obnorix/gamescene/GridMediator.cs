@@ -228,12 +228,14 @@ namespace obnorix.gamescene
         }
 
         /// <summary>
-        /// Once the tiles are in, the clue grid and meter follow and the level's first detective is
+        /// Every way into a level (next level, first puzzle, level menu, challenge) brings the grid
+        /// in here, so this tells the views a level is in play. Once the tiles are in, the clue grid and meter follow and the level's first detective is
         /// shown; multiplayer shows its detective when the round timer starts instead.
         /// </summary>
         private void HandleAnimateGridIn()
         {
             StopAllCoroutines();
+            dispatcher.Dispatch(CommandEvents.START_LEVEL_COMMAND);
             StartCoroutine(DelayAndStartLevel(view.AnimateIn(gridData.gridTiles)));
         }
 

@@ -16,7 +16,6 @@ namespace obnorix.gamescene
         {
             StartLevelCommand.ShowRevealedTiles(gridData);
 
-            dispatcher.Dispatch(CommandEvents.START_LEVEL_COMMAND);
             dispatcher.Dispatch(TransitionEvents.SHOW_START_PUZZLE_OVERLAY);
         }
     }

@@ -6,10 +6,10 @@ namespace obnorix.gamescene
     /// <summary>
     /// Ends LOAD_LEVEL_COMMAND (the next level, played on from the game screen) and
     /// START_LOADED_MULTIPLAYER_GAME_COMMAND. The level's grids are built by then; this starts it
-    /// on screen: START_LEVEL_COMMAND tells the views a level is in play, and ANIMATE_GRID_IN
-    /// brings the grid in, after which GridMediator animates the clue grid and meter in and shows
-    /// the first detective. A challenge round starts with the get-ready overlay instead, whose end
-    /// starts the timer and shows its detective.
+    /// on screen: ANIMATE_GRID_IN brings the grid in (GridMediator then sends START_LEVEL_COMMAND,
+    /// animates the clue grid and meter in and shows the first detective). A challenge round
+    /// starts with the get-ready overlay instead, whose end starts the timer and shows its
+    /// detective.
     /// </summary>
     public class StartLevelCommand : EventCommand
     {
@@ -20,7 +20,6 @@ namespace obnorix.gamescene
         {
             ShowRevealedTiles(gridData);
 
-            dispatcher.Dispatch(CommandEvents.START_LEVEL_COMMAND);
             if (gameData.gameMode == GameMode.GAME_MODE_WORD_HUNT)
             {
                 dispatcher.Dispatch(GameEvents.START_WORD_HUNT);
