@@ -11,13 +11,15 @@ namespace Host
 {
     static class Scene
     {
-        /// <summary>The game scene's objects under GameRoot: the views the contexts bind, then the managers.</summary>
+        /// <summary>The game scene's objects under GameRoot: the views the contexts bind, then the managers.
+        /// GameView comes last: its mediator starts the preload, whose events (PREBUILD_PACK_MENU...) the
+        /// other mediators must be registered to hear.</summary>
         static readonly string[] GameObjects =
         {
-            "GameView", "SoundsManagerView", "ClueGridView", "ClueMeterView", "TopBarView", "WordCountPopupView",
+            "SoundsManagerView", "ClueGridView", "ClueMeterView", "TopBarView", "WordCountPopupView",
             "GridView", "LevelMenuView", "PackMenuView", "OverlayView", "TutorialView", "WordListView",
             "AnalyticsManagerView", "PurchasesView", "SettingsView", "MultiplayerView", "NotificationManager",
-            "MOTDView", "GamePoolManager",
+            "MOTDView", "GamePoolManager", "GameView",
         };
 
         /// <summary>Prefab fields (what the code passes to Instantiate): the components and tag its clones need.</summary>

@@ -11,7 +11,8 @@ namespace UnityEngine
         public static void LogError(object message) { Write(message); }
         public static void LogException(Exception exception)
         {
-            var at = exception.StackTrace?.Split('\n')[0].Trim();
+            var frames = exception.StackTrace?.Split('\n');
+            var at = frames == null ? null : (Array.Find(frames, f => !f.Trim().StartsWith("at System.")) ?? frames[0]).Trim();
             Write(exception.GetType().Name + ": " + exception.Message + (string.IsNullOrEmpty(at) ? "" : "\n  " + at));
         }
 
