@@ -73,6 +73,13 @@ namespace Host
             ["TopBarView.replay_diamonds"] = 3,
         };
 
+        /// <summary>Where the scene puts objects away from the centre: the game's back button sits in the top
+        /// corner, clear of the grid (GameViewMediator presses it on a touch released near it).</summary>
+        static readonly Dictionary<string, Vector3> Positions = new Dictionary<string, Vector3>
+        {
+            ["GameView.backButton"] = new Vector3(-2.5f, 4.5f, 0),
+        };
+
         static readonly Assembly game = typeof(UnityEngine.Object).Assembly;
         static readonly List<Component> sceneLevel = new List<Component>();
 
@@ -256,6 +263,8 @@ namespace Host
                 if (t.IsAbstract || chain.Contains(t))
                     return null;
                 var go = Child(owner, name);
+                if (Positions.TryGetValue(key, out var position))
+                    go.transform.localPosition = position;
                 AddExtras(go, key);
                 AddExtras(go, t.Name);
                 var c = go.GetComponent(t) ?? go.AddComponent(t);

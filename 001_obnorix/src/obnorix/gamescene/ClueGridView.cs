@@ -31,8 +31,16 @@ namespace obnorix.gamescene
             }
         }
 
+        /// <summary>
+        /// Puts back every tile still under the view, also those whose list was emptied without
+        /// putting them back (the level menu clears GridData.clueTiles when it builds).
+        /// </summary>
         public void Reset()
         {
+            foreach (ClueTileView tile in viewGameObject.GetComponentsInChildren<ClueTileView>(true))
+            {
+                tile.Destroy();
+            }
             if (spellingView != null && spellingView.spellingLabel != null)
             {
                 spellingView.Hide();
