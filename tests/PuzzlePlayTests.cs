@@ -1,0 +1,144 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class PuzzlePlayTests
+{
+    const string Play = "wait 15; tap GameRoot/GameView/mainMenuView/playButton; wait 5; ";
+    const string Tap = "touch down 3 3; touch up 3 3; wait 1; ";
+    /// <summary>Steps any tutorial bubble out of the way (a touch off the grid steps it).</summary>
+    const string Taps = Tap + Tap + Tap + "wait 2; " + Tap + Tap;
+    const string PackMenu = "wait 15; tap GameRoot/GameView/mainMenuView/playButton; wait 3; ";
+    const string Items = "GameRoot/PackMenuView/menuContainer/menuItemPrefab(Clone)";
+    const string Levels = "GameRoot/LevelMenuView/menuContainer/levelItemPrefab(Clone)";
+
+    /// <summary>The training pack's seven levels, each target word traced (fog, cat, spy, clue, poison,
+    /// knife rope, alibi motive).</summary>
+    static readonly string[][] Training =
+    {
+        new[] { "0 0 1 1 0 1" }, new[] { "1 -1 0 -1 1 0" }, new[] { "0 0 0 1 -1 0" },
+        new[] { "1.5 0.5 0.5 1.5 -0.5 0.5 -0.5 -0.5" }, new[] { "-1.5 -2 -1.5 -1 -1.5 0 -0.5 0 0.5 -1 1.5 -2" },
+        new[] { "1.5 1.5 0.5 0.5 -0.5 0.5 -1.5 0.5 -0.5 1.5", "-1.5 -0.5 -1.5 -1.5 -0.5 -1.5 0.5 -1.5" },
+        new[] { "1.8 0 0.9 0 0 -0.9 0.9 -1.8 0.9 -0.9", "-0.9 -1.8 -1.8 -1.8 -1.8 -0.9 -0.9 -0.9 -1.8 0 -0.9 0.9" },
+    };
+
+    static string TrainingDone()
+    {
+        return Play + string.Concat(Training.Select(level => string.Concat(level.Select(d => Taps + "drag " + d + "; wait 2; ")) + "wait 12; ")) + "wait 10; ";
+    }
+
+    static string After(string output, string command)
+    {
+        return output.Substring(output.IndexOf("> " + command));
+    }
+
+    [Fact]
+    public void FirstPuzzleTutorialWordsLevelEndAndRestart()
+    {
+        var folder = HostRun.NewFolder();
+        var run = HostRun.Run("game", Play + "show GameRoot/GridView; show GameRoot/ClueGridView; show GameRoot/TutorialView; " + Taps +
+            "drag 0 0 -1 0 -1 -1; wait 2; show GameRoot/ClueMeterView/cluesLabel; drag -1 1 -1 0 0 1; wait 2; drag 0 0 -1 0 -1 -1; wait 2; show GameRoot/TutorialView; " +
+            Taps + "drag 0 0 1 1 0 1; wait 15; show GameRoot/GameView/levelNumber", folder);
+        Assert.Contains("gridTilePrefab(Clone)#4 (0, 0) [f]", run);
+        Assert.Contains("label (-0.6, 3.2) \"F\"", run);
+        Assert.Contains("Hello! Let's start", run);
+        Assert.Contains("gs_tutorial_stage_1_step_4", run);
+        Assert.Contains("word=far, earned_clue=1", run);
+        Assert.Contains("cluesLabel (0, 0) \"1\"", run);
+        Assert.Contains("genericNotaWord", run);
+        Assert.Contains("genericSameWord", run);
+        Assert.Contains("You already\nmade FAR", run);
+        Assert.Contains("word=fog", run);
+        Assert.Contains("starEarned[0]", run);
+        Assert.Contains("puzzle_id=training-2", After(run, "drag 0 0 1 1 0 1"));
+        Assert.Contains("levelNumber (0, 0) \"Puzzle 2\"", run);
+        Assert.DoesNotContain("Exception", run);
+
+        var again = HostRun.Run("game", PackMenu + "show " + Items + "; call " + Items + " SelectPack; wait 3; show " + Levels, folder);
+        Assert.Contains("progressLabel (0, 0) \"1/7\"", again);
+        Assert.Contains("wordsFoundLabel (0, 0) \"2 words found\"", again);
+        Assert.DoesNotContain("Player state cleared", again);
+    }
+
+    [Fact]
+    public void PacksLevelMenuCluesAndBackNavigation()
+    {
+        // Pack 1, level 1 (butler): its extra words, which fill the clue meter again and again.
+        var extras = new[] { "-1.5 1.5 -0.5 1.5 -1.5 0.5", "-1.5 1.5 -0.5 0.5 -0.5 -0.5 -1.5 -1.5", "-1.5 0.5 -1.5 -0.5 -1.5 -1.5",
+            "-1.5 0.5 -0.5 0.5 0.5 1.5 -0.5 1.5", "-1.5 0.5 -0.5 -0.5 -1.5 -0.5", "-1.5 0.5 -0.5 -0.5 -1.5 -1.5",
+            "-1.5 0.5 -0.5 -0.5 -0.5 0.5 -1.5 -0.5", "-1.5 0.5 -0.5 -0.5 0.5 -0.5 0.5 -1.5", "-1.5 -1.5 -1.5 -0.5 -1.5 0.5",
+            "-0.5 0.5 -0.5 -0.5 0.5 0.5", "-0.5 0.5 0.5 1.5 0.5 0.5", "-0.5 0.5 0.5 1.5 1.5 1.5", "-0.5 -1.5 0.5 -1.5 1.5 -0.5 0.5 -0.5",
+            "0.5 0.5 -0.5 1.5 -1.5 0.5", "0.5 0.5 -0.5 -0.5 -1.5 0.5", "0.5 0.5 -0.5 -0.5 -1.5 0.5 -1.5 -0.5", "0.5 0.5 -0.5 -0.5 -1.5 -1.5",
+            "0.5 0.5 0.5 1.5 1.5 0.5", "0.5 0.5 1.5 -0.5 1.5 0.5", "0.5 -0.5 -0.5 -0.5 -1.5 0.5", "0.5 -0.5 -0.5 -0.5 -1.5 -0.5",
+            "0.5 -0.5 -0.5 -0.5 -1.5 -1.5 -1.5 -0.5", "0.5 -0.5 -0.5 -0.5 -1.5 -1.5 -1.5 -0.5 -0.5 0.5", "0.5 -0.5 1.5 -0.5 0.5 0.5",
+            "0.5 -1.5 1.5 -0.5 1.5 0.5", "1.5 0.5 0.5 1.5 0.5 0.5 -0.5 1.5", "1.5 0.5 1.5 -0.5 0.5 0.5",
+            "1.5 0.5 1.5 -0.5 0.5 -0.5 0.5 -1.5", "1.5 -0.5 0.5 0.5 0.5 -0.5 0.5 -1.5" };
+        var run = HostRun.Run("game", TrainingDone() + "show " + Items + "; call " + Items + "#1 SelectPack; wait 3; show " + Levels + "#1; " +
+            "tap " + Levels + "/itemButton; wait 6; show GameRoot/GameView/backButton; " +
+            string.Concat(extras.Select(d => "drag " + d + "; wait 2; show GameRoot/ClueMeterView/powerLabel; ")) +
+            "show GameRoot/ClueMeterView/cluesLabel; tap GameRoot/ClueMeterView/clueButton; wait 2; show GameRoot/ClueGridView/viewGameObject; " +
+            "touch down -2.5 4.5; touch up -2.5 4.5; wait 3; show GameRoot/LevelMenuView/viewGameObject; tap GameRoot/LevelMenuView/backButton; wait 3; " +
+            "show GameRoot/PackMenuView/viewGameObject; tap GameRoot/PackMenuView/backButton; wait 3");
+        Assert.Equal(7, Regex.Matches(run, "gs_puzzle_complete \\{book_id=1_training").Count);
+        Assert.Contains("progressLabel (0, 0) \"7/7\"", run);
+        Assert.Contains("puzzle_id=manor-1", run);
+        Assert.Contains("backButton (-2.5, 4.5)", run);
+        var meter = Regex.Matches(run, "powerLabel \\(0, 0\\) \"\\d+/(\\d+)\"").Select(m => int.Parse(m.Groups[1].Value)).ToList();
+        Assert.Equal(new[] { 3, 7, 11, 15 }, meter.Distinct());
+        Assert.True(meter.Count(cost => cost == 15) >= 3);
+        var clues = After(run, "tap GameRoot/ClueMeterView/clueButton");
+        Assert.Contains("name=CLUE_USED", clues);
+        var tiles = Regex.Matches(clues.Substring(0, clues.IndexOf("> touch")), "label \\(.*\"(.)\"").Select(m => m.Groups[1].Value).ToList();
+        Assert.Equal(6, tiles.Count);
+        Assert.Equal(2, tiles.Count(letter => letter != "_"));
+        Assert.Contains("> show GameRoot/LevelMenuView/viewGameObject\nviewGameObject", run.Replace("\r", ""));
+        Assert.Contains("> show GameRoot/PackMenuView/viewGameObject\nviewGameObject", run.Replace("\r", ""));
+        Assert.Contains("menuAnimator Show", After(run, "tap GameRoot/PackMenuView/backButton"));
+        Assert.DoesNotContain("Exception", run);
+    }
+
+    [Fact]
+    public void WordHuntOnACompletedLevel()
+    {
+        // The words of the first puzzle's grid besides its target: the secret words come from them.
+        var words = new[] { "-1 0 -1 -1 0 -1", "-1 0 0 1 1 1", "-1 -1 -1 0 -1 1", "-1 -1 -1 0 0 1", "-1 -1 -1 0 0 -1", "0 1 1 0 0 -1",
+            "0 0 -1 0 -1 -1", "0 0 -1 0 -1 -1 0 -1", "0 0 1 1 1 0 1 -1", "0 0 1 0 1 -1", "0 -1 -1 0 -1 1", "0 -1 1 0 0 1",
+            "1 1 1 0 1 -1", "1 -1 1 0 0 1", "1 -1 1 0 0 -1" };
+        var folder = HostRun.NewFolder();
+        HostRun.Run("game", Play + Taps + "drag 0 0 1 1 0 1; wait 15", folder);
+        var run = HostRun.Run("game", PackMenu + "call " + Items + " SelectPack; wait 3; tap " + Levels + "/itemButton; wait 6; show GameRoot/TutorialView; show GameRoot/ClueGridView; " +
+            string.Concat(words.Select(d => Taps + "drag " + d + "; wait 2; ")), folder);
+        Assert.Contains("Welcome to\nWord Hunt Mode", run);
+        var secret = Regex.Match(run, "SECRET WORD: (\\w+)").Groups[1].Value;
+        Assert.Equal(secret.Length, Regex.Matches(After(run, "show GameRoot/ClueGridView"), "label \\(.*\"_\"").Count);
+        var found = After(run, "drag").IndexOf("word=" + secret + ",");
+        Assert.True(found > 0);
+        Assert.Contains("SECRET WORD: ", After(run, "drag").Substring(found));
+    }
+
+    [Fact]
+    public void SoundsFollowTheGameAndStopWhenMuted()
+    {
+        var sounds = HostRun.Run("game", Play + Taps + "drag 0 0 1 1 0 1; wait 3");
+        Assert.Contains("AudioSource.Play tutorialBubbleSound", sounds);
+        Assert.Contains("AudioSource.Play genericTileSelectSounds[0]", sounds);
+        Assert.Contains("AudioSource.Play puzzleSolved[0]", sounds);
+        var muted = HostRun.Run("game", "wait 15; tap GameRoot/GameView/mainMenuView/settingsButton; wait 2; tap GameRoot/SettingsView/sfxToggle; wait 1; " +
+            "tap GameRoot/SettingsView/backButton; wait 2; tap GameRoot/GameView/mainMenuView/playButton; wait 5; " + Taps + "drag 0 0 1 1 0 1; wait 3");
+        var after = After(muted, "tap GameRoot/SettingsView/sfxToggle");
+        Assert.Contains("word=fog", after);
+        Assert.DoesNotContain("AudioSource.Play", after);
+    }
+
+    [Fact]
+    public void SelectionChainsOnlyAdjacentTilesAndStepsBack()
+    {
+        // f(0,0) a(-1,0) back onto f, then o(1,1) g(0,1): the step back undoes "a", so "fog" is submitted;
+        // a jump from y(-1,1) to o(1,1) is not adjacent and leaves "y" alone, too short to submit;
+        // a two-letter target-less selection is not submitted either.
+        var run = HostRun.Run("game", Play + Taps + "drag -1 1 1 1; wait 1; drag 0 0 1 1; wait 1; drag 0 0 -1 0 0 0 1 1 0 1; wait 3");
+        Assert.DoesNotContain("gs_word_found", run.Substring(0, run.IndexOf("> drag 0 0 -1 0")));
+        Assert.DoesNotContain("genericNotaWord", run);
+        Assert.Contains("word=fog", After(run, "drag 0 0 -1 0"));
+    }
+}
