@@ -11,13 +11,15 @@ namespace Host
 {
     static class Scene
     {
-        /// <summary>The game scene's objects under GameRoot: the views the contexts bind, then the managers.</summary>
+        /// <summary>The game scene's objects under GameRoot: the views the contexts bind, then the managers.
+        /// GameView comes last: its mediator starts the preload, whose events (PREBUILD_PACK_MENU...) the
+        /// other mediators must be registered to hear.</summary>
         static readonly string[] GameObjects =
         {
-            "GameView", "SoundsManagerView", "ClueGridView", "ClueMeterView", "TopBarView", "WordCountPopupView",
+            "SoundsManagerView", "ClueGridView", "ClueMeterView", "TopBarView", "WordCountPopupView",
             "GridView", "LevelMenuView", "PackMenuView", "OverlayView", "TutorialView", "WordListView",
             "AnalyticsManagerView", "PurchasesView", "SettingsView", "MultiplayerView", "NotificationManager",
-            "MOTDView", "GamePoolManager",
+            "MOTDView", "GamePoolManager", "GameView",
         };
 
         /// <summary>Prefab fields (what the code passes to Instantiate): the components and tag its clones need.</summary>
@@ -57,9 +59,11 @@ namespace Host
             ["TestClueMeter"] = new[] { "ClueMeterView" },
         };
 
-        /// <summary>Arrays the code indexes past their first element (three stars, three diamonds).</summary>
+        /// <summary>Arrays the code indexes past their first element (three stars, three diamonds), and
+        /// text arrays the scene fills (each element holds its own name).</summary>
         static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int>
         {
+            ["SoundsManagerView.detectiveMessages"] = 1,
             ["WordCountPopupView.stars"] = 3,
             ["WordCountPopupView.diamonds"] = 3,
             ["WordCountPopupView.topBarStars"] = 3,
@@ -74,6 +78,13 @@ namespace Host
         {
             ["musicToggle.DATA_KEY"] = "MUTE_MUSIC",
             ["sfxToggle.DATA_KEY"] = "MUTE_SFX",
+        };
+
+        /// <summary>Where the scene puts objects away from the centre: the game's back button sits in the top
+        /// corner, clear of the grid (GameViewMediator presses it on a touch released near it).</summary>
+        static readonly Dictionary<string, Vector3> Positions = new Dictionary<string, Vector3>
+        {
+            ["GameView.backButton"] = new Vector3(-2.5f, 4.5f, 0),
         };
 
         static readonly Assembly game = typeof(UnityEngine.Object).Assembly;
@@ -212,10 +223,10 @@ namespace Host
                 var element = t.GetElementType();
                 if (value != null && ((Array)value).Length > 0 || !UnitySerializable(element))
                     return;
-                int n = typeof(UnityEngine.Object).IsAssignableFrom(element) ? ArraySizes.TryGetValue(key, out var size) ? size : 1 : 0;
+                int n = ArraySizes.TryGetValue(key, out var size) ? size : typeof(UnityEngine.Object).IsAssignableFrom(element) ? 1 : 0;
                 var array = Array.CreateInstance(element, n);
                 for (int i = 0; i < n; i++)
-                    array.SetValue(Make(element, key, f.Name + "[" + i + "]", owner, chain), i);
+                    array.SetValue(element == typeof(string) ? f.Name + "[" + i + "]" : Make(element, key, f.Name + "[" + i + "]", owner, chain), i);
                 f.SetValue(target, array);
             }
             else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
@@ -261,6 +272,8 @@ namespace Host
                 if (t.IsAbstract || chain.Contains(t))
                     return null;
                 var go = Child(owner, name);
+                if (Positions.TryGetValue(key, out var position))
+                    go.transform.localPosition = position;
                 AddExtras(go, key);
                 AddExtras(go, t.Name);
                 var c = go.GetComponent(t) ?? go.AddComponent(t);
