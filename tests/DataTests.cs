@@ -60,7 +60,7 @@ public class DataTests
     {
         public MVCSContext game;
 
-        void Awake()
+        void Start()
         {
             context = game = new SaveContext(this);
         }
@@ -85,6 +85,7 @@ public class DataTests
     static PuzzleData Load(out SaveRoot root)
     {
         root = new GameObject("root").AddComponent<SaveRoot>();
+        Engine.Frame();
         var r = root;
         Engine.RunOnLoop(() => r.game.dispatcher.Dispatch("load", r));
         Engine.RunFor(0.2f);

@@ -54,6 +54,7 @@ public class ShopTests : IClassFixture<ShopTests.Server>
         {
             var root = go.AddComponent<GameRoot>();
             Engine.EndLoad();
+            Engine.Frame();
             var binder = ((GameRootContext)root.context).injectionBinder;
             var dispatcher = (IEventDispatcher)binder.GetInstance<IEventDispatcher>(ContextKeys.CONTEXT_DISPATCHER);
             var puzzleData = binder.GetInstance<PuzzleData>();

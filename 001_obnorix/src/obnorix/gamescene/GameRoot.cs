@@ -6,8 +6,10 @@ using strange.extensions.context.impl;
 namespace obnorix.gamescene
 {
     /// <summary>
-    /// The game's context view: takes the saved mute settings and creates GameRootContext when it
-    /// wakes, before the scene's sounds do, and hosts the coroutines behind DelayAndCall.
+    /// The game's context view: takes the saved mute settings when it wakes, before the scene's
+    /// sounds do, creates GameRootContext once every object of the scene has woken (the preload
+    /// starts as the game view registers, and reaches the scene's managers), and hosts the
+    /// coroutines behind DelayAndCall.
     /// </summary>
     public class GameRoot : ContextView
     {
@@ -18,6 +20,10 @@ namespace obnorix.gamescene
             instance = this;
             GameData.MUTE_MUSIC = UserData.GetValue(UserData.MUTE_MUSIC);
             GameData.MUTE_SFX = UserData.GetValue(UserData.MUTE_SFX);
+        }
+
+        void Start()
+        {
             context = new GameRootContext(this);
         }
 
