@@ -719,8 +719,8 @@ namespace obnorix
         /// <summary>
         /// When a level state exists this returns extra words that are neither target nor already
         /// found. Otherwise it returns unfound target words, walking backwards so Remove can drop
-        /// found ones from level.targetWords during the loop. If there are no target words it falls
-        /// back to unfound extra words.
+        /// found ones from level.targetWords during the loop. If no unfound target word is left it
+        /// falls back to unfound extra words.
         /// </summary>
         public List<string> GetListOfSecretWord(MultiplayerData multiplayerData)
         {
@@ -752,7 +752,7 @@ namespace obnorix
                     }
                 }
             }
-            else
+            if (levelState == null && strings.Count == 0)
             {
                 foreach (string word in level.extraWordsToFind)
                 {
