@@ -150,15 +150,13 @@ namespace Host
             foreach (var c in go.GetComponents<Component>())
                 foreach (var m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(m => m.Name == method))
                 {
-                    var ps = m.GetParameters();
-                    if (arg == null && ps.Length == 0)
+                    // Trailing callbacks (a harness's onResult/onError) are passed as null.
+                    var ps = m.GetParameters().TakeWhile(p => !typeof(Delegate).IsAssignableFrom(p.ParameterType)).ToArray();
+                    var words = arg == null ? new string[0] : ps.Length > 1 ? arg.Split(' ') : new[] { arg };
+                    var values = new object[m.GetParameters().Length];
+                    if (words.Length == ps.Length && m.GetParameters().Skip(ps.Length).All(p => typeof(Delegate).IsAssignableFrom(p.ParameterType)) && ps.Select((p, i) => Convert(words[i], p.ParameterType, out values[i])).All(ok => ok))
                     {
-                        Invoke(m, c, null);
-                        return;
-                    }
-                    if (arg != null && ps.Length == 1 && Convert(arg, ps[0].ParameterType, out var value))
-                    {
-                        Invoke(m, c, new[] { value });
+                        Invoke(m, c, values);
                         return;
                     }
                 }
