@@ -87,6 +87,9 @@ namespace Host
             ["GameView.backButton"] = new Vector3(-2.5f, 4.5f, 0),
         };
 
+        /// <summary>Objects the scene holds hidden until the code shows them: the challenge screens and the result pop-up.</summary>
+        static readonly HashSet<string> Hidden = new HashSet<string> { "MultiplayerScreenView.viewGameObject", "MultiplayerView.growl" };
+
         static readonly Assembly game = typeof(UnityEngine.Object).Assembly;
         static readonly List<Component> sceneLevel = new List<Component>();
 
@@ -262,6 +265,7 @@ namespace Host
             {
                 var go = Child(owner, name);
                 AddExtras(go, key);
+                go.SetActive(!Hidden.Contains(key));
                 return t == typeof(GameObject) ? (object)go : go.transform;
             }
             if (typeof(Component).IsAssignableFrom(t))

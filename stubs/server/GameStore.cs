@@ -16,6 +16,8 @@ namespace GameServer
 
         readonly List<Level> levels;
         readonly List<Game> games = new List<Game>();
+        readonly Dictionary<string, string> ownerTokens = new Dictionary<string, string>();
+        readonly Dictionary<string, List<Dictionary<string, string>>> pushes = new Dictionary<string, List<Dictionary<string, string>>>();
         int nextLevel;
 
         public GameStore(List<Level> levels)
@@ -23,7 +25,7 @@ namespace GameServer
             this.levels = levels;
         }
 
-        public object Create(string userId)
+        public object Create(string userId, string pushToken)
         {
             if (string.IsNullOrEmpty(userId)) return new ErrorReply(400, "userId is required");
             if (levels.Count == 0) return new ErrorReply(503, "no 4x4 level in the shipped data");
@@ -43,6 +45,7 @@ namespace GameServer
             };
             game.owner.id = userId;
             games.Add(game);
+            if (!string.IsNullOrEmpty(pushToken)) ownerTokens[id] = pushToken;
             return game;
         }
 
@@ -70,7 +73,27 @@ namespace GameServer
             player.played = true;
             player.result = result;
             game.isComplete = game.owner.played && game.challenger.played;
+            if (game.isComplete && player == game.challenger && ownerTokens.TryGetValue(id, out string token))
+            {
+                if (!pushes.ContainsKey(token)) pushes[token] = new List<Dictionary<string, string>>();
+                pushes[token].Add(new Dictionary<string, string> { ["You"] = Result(game.owner), ["Them"] = Result(game.challenger) });
+            }
             return game;
+        }
+
+        /// <summary>
+        /// The push messages waiting for a device token (the owner's, once the challenger has
+        /// played), in the form NotificationsMediator reads; taking them clears them.
+        /// </summary>
+        public List<Dictionary<string, string>> TakePushes(string token)
+        {
+            pushes.Remove(token, out List<Dictionary<string, string>> waiting);
+            return waiting ?? new List<Dictionary<string, string>>();
+        }
+
+        static string Result(PlayerData player)
+        {
+            return "{\"Score\":" + player.result.score + ",\"Words\":" + player.result.wordsMade + "}";
         }
 
         public GameHistory ForUser(string userId)

@@ -88,7 +88,8 @@ namespace GameServer
             switch (route)
             {
                 case "POST g":
-                    reply = store.Create(Read(body)?.userId);
+                    Request post = Read(body);
+                    reply = store.Create(post?.userId, post?.pushToken);
                     break;
                 case "GET g/*":
                     reply = store.Get(path[1]);
@@ -102,6 +103,9 @@ namespace GameServer
                     break;
                 case "GET motd/*/*":
                     reply = motds.TryGetValue(path[1], out MOTD motd) ? motd : new ErrorReply(404, "no message for group " + path[1]);
+                    break;
+                case "GET push/*":
+                    reply = store.TakePushes(path[1]);
                     break;
                 case "GET config":
                     reply = config;

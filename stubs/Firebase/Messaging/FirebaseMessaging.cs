@@ -1,6 +1,10 @@
-// Stand-in for Firebase.Messaging (no push service here): each TokenReceived subscriber gets the token once on the loop; no messages.
+// Stand-in for Firebase.Messaging: each TokenReceived subscriber gets the token once on the loop; each MessageReceived
+// subscriber gets the messages waiting for that token at GAME_SERVER's `push/{token}` (the server stand-in's pushes).
 using System;
 using System.Collections.Generic;
+using System.Net.Http;
+using System.Text.Json;
+using System.Threading.Tasks;
 using UnityEngine;
 
 namespace Firebase.Messaging
@@ -37,7 +41,7 @@ namespace Firebase.Messaging
                 {
                     if (tokenReceived == null || Array.IndexOf(tokenReceived.GetInvocationList(), value) < 0)
                         return;
-                    var token = "token-" + SystemInfo.deviceUniqueIdentifier;
+                    var token = Token;
                     Debug.Log("FirebaseMessaging.TokenReceived " + token);
                     value(null, new TokenReceivedEventArgs(token));
                 });
@@ -45,6 +49,36 @@ namespace Firebase.Messaging
             remove { tokenReceived -= value; }
         }
 
-        public static event EventHandler<MessageReceivedEventArgs> MessageReceived { add { } remove { } }
+        static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+
+        static string Token { get { return "token-" + SystemInfo.deviceUniqueIdentifier; } }
+
+        public static event EventHandler<MessageReceivedEventArgs> MessageReceived
+        {
+            add
+            {
+                var server = Environment.GetEnvironmentVariable("GAME_SERVER");
+                if (string.IsNullOrEmpty(server))
+                    return;
+                var url = server.TrimEnd('/') + "/push/" + Token;
+                Engine.Hold(Task.Run(async () =>
+                {
+                    try
+                    {
+                        var messages = JsonSerializer.Deserialize<List<Dictionary<string, string>>>(await client.GetStringAsync(url).ConfigureAwait(false));
+                        foreach (var data in messages)
+                            Engine.Post(() =>
+                            {
+                                Debug.Log("FirebaseMessaging.MessageReceived " + string.Join(", ", data.Keys));
+                                value(null, new MessageReceivedEventArgs { Message = new FirebaseMessage { Data = data } });
+                            });
+                    }
+                    catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException || e is JsonException)
+                    {
+                    }
+                }));
+            }
+            remove { }
+        }
     }
 }
