@@ -87,8 +87,8 @@ namespace Host
             ["GameView.backButton"] = new Vector3(-2.5f, 4.5f, 0),
         };
 
-        /// <summary>Objects the scene holds hidden until the code shows them: the challenge screens and the result pop-up.</summary>
-        static readonly HashSet<string> Hidden = new HashSet<string> { "MultiplayerScreenView.viewGameObject", "MultiplayerView.growl" };
+        /// <summary>Objects the scene holds hidden until the code shows them: the challenge screens, the result pop-up and the message of the day.</summary>
+        static readonly HashSet<string> Hidden = new HashSet<string> { "MultiplayerScreenView.viewGameObject", "MultiplayerView.growl", "MOTDView.viewObjectContainer" };
 
         static readonly Assembly game = typeof(UnityEngine.Object).Assembly;
         static readonly List<Component> sceneLevel = new List<Component>();
