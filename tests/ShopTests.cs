@@ -45,8 +45,7 @@ public class ShopTests : IClassFixture<ShopTests.Server>
     [Fact]
     public void PaidAnswerUnlocksThatPackAndNoOther()
     {
-        if (Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA") == null)
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", HostRun.NewFolder());
+        GameData.DATA_STATE_DIRECTORY = HostRun.NewFolder();
         Environment.SetEnvironmentVariable("GAME_SERVER", server.Url);
         Engine.BeginLoad();
         var go = new GameObject("GameRoot");
@@ -57,15 +56,16 @@ public class ShopTests : IClassFixture<ShopTests.Server>
             var binder = ((GameRootContext)root.context).injectionBinder;
             var dispatcher = (IEventDispatcher)binder.GetInstance<IEventDispatcher>(ContextKeys.CONTEXT_DISPATCHER);
             var puzzleData = binder.GetInstance<PuzzleData>();
-            dispatcher.Dispatch(CommandEvents.PRELOAD_GAME_COMMAND, root);
+            // Dispatched on the loop, as the game's mediator does, so the fetch's ContinueWith runs there too.
+            Engine.RunOnLoop(() => dispatcher.Dispatch(CommandEvents.PRELOAD_GAME_COMMAND, root));
             Engine.RunFor(15);
             puzzleData.gamePuzzleState.completedLevelsById["clocks"] = puzzleData.gamePuzzleData.totalLevels["clocks"];
 
             StandardPurchasingModule.PayNextPurchaseForTest();
-            dispatcher.Dispatch(CommandEvents.SELECT_PACK_COMMAND, new LoadPackVO(12, "vault", 0));
+            Engine.RunOnLoop(() => dispatcher.Dispatch(CommandEvents.SELECT_PACK_COMMAND, new LoadPackVO(12, "vault", 0)));
             Engine.RunFor(3);
 
-            var saved = SavedState(Application.persistentDataPath);
+            var saved = SavedState(GameData.DATA_STATE_DIRECTORY);
             Assert.Equal(new[] { "vault" }, saved.purchasedPacks.Where(p => p.Value).Select(p => p.Key));
         }
         finally
