@@ -9,6 +9,7 @@ using System.IO;
 public static class HostRun
 {
     public static readonly string Root = FindRoot();
+    static readonly string Config = AppContext.BaseDirectory.Contains("Release") ? "Release" : "Debug";
 
     static string FindRoot()
     {
@@ -25,11 +26,15 @@ public static class HostRun
         return dir;
     }
 
+    /// <summary>The built program of a project the tests reference (host, stubs/server).</summary>
+    public static string Built(string project)
+    {
+        return Path.Combine(Root, project, "bin", Config, "net10.0", Path.GetFileName(project) + ".dll");
+    }
+
     public static string Run(string scene, string script, string folder = null, string server = null)
     {
-        var config = AppContext.BaseDirectory.Contains("Release") ? "Release" : "Debug";
-        var host = Path.Combine(Root, "host", "bin", config, "net10.0", "host.dll");
-        var psi = new ProcessStartInfo("dotnet", "\"" + host + "\" " + scene)
+        var psi = new ProcessStartInfo("dotnet", "\"" + Built("host") + "\" " + scene)
         {
             RedirectStandardInput = true,
             RedirectStandardOutput = true,

@@ -144,14 +144,15 @@ public class ShopTests : IClassFixture<ShopTests.Server>
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             Url = "http://127.0.0.1:" + port + "/";
-            process = Process.Start(new ProcessStartInfo("dotnet", "run --project \"" + Path.Combine(HostRun.Root, "stubs", "server") + "\" -- " + port)
+            process = Process.Start(new ProcessStartInfo("dotnet", "\"" + HostRun.Built(Path.Combine("stubs", "server")) + "\" " + port)
             {
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
                 UseShellExecute = false,
             });
-            process.ErrorDataReceived += (s, e) => { };
-            process.OutputDataReceived += (s, e) => { };
+            var output = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            process.ErrorDataReceived += (s, e) => output.Enqueue(e.Data);
+            process.OutputDataReceived += (s, e) => output.Enqueue(e.Data);
             process.BeginErrorReadLine();
             process.BeginOutputReadLine();
             using var client = new HttpClient();
@@ -167,7 +168,8 @@ public class ShopTests : IClassFixture<ShopTests.Server>
                     System.Threading.Thread.Sleep(100);
                 }
             }
-            throw new InvalidOperationException("the server stand-in did not start");
+            process.WaitForExit(1000);
+            throw new InvalidOperationException("the server stand-in did not start:\n" + string.Join("\n", output));
         }
 
         public void Dispose()
