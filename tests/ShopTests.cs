@@ -45,8 +45,7 @@ public class ShopTests : IClassFixture<ShopTests.Server>
     [Fact]
     public void PaidAnswerUnlocksThatPackAndNoOther()
     {
-        if (Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA") == null)
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", HostRun.NewFolder());
+        GameData.DATA_STATE_DIRECTORY = HostRun.NewFolder();
         Environment.SetEnvironmentVariable("GAME_SERVER", server.Url);
         Engine.BeginLoad();
         var go = new GameObject("GameRoot");
@@ -58,15 +57,16 @@ public class ShopTests : IClassFixture<ShopTests.Server>
             var binder = ((GameRootContext)root.context).injectionBinder;
             var dispatcher = (IEventDispatcher)binder.GetInstance<IEventDispatcher>(ContextKeys.CONTEXT_DISPATCHER);
             var puzzleData = binder.GetInstance<PuzzleData>();
-            dispatcher.Dispatch(CommandEvents.PRELOAD_GAME_COMMAND, root);
+            // Dispatched on the loop, as the game's mediator does, so the fetch's ContinueWith runs there too.
+            Engine.RunOnLoop(() => dispatcher.Dispatch(CommandEvents.PRELOAD_GAME_COMMAND, root));
             Engine.RunFor(15);
             puzzleData.gamePuzzleState.completedLevelsById["clocks"] = puzzleData.gamePuzzleData.totalLevels["clocks"];
 
             StandardPurchasingModule.PayNextPurchaseForTest();
-            dispatcher.Dispatch(CommandEvents.SELECT_PACK_COMMAND, new LoadPackVO(12, "vault", 0));
+            Engine.RunOnLoop(() => dispatcher.Dispatch(CommandEvents.SELECT_PACK_COMMAND, new LoadPackVO(12, "vault", 0)));
             Engine.RunFor(3);
 
-            var saved = SavedState(Application.persistentDataPath);
+            var saved = SavedState(GameData.DATA_STATE_DIRECTORY);
             Assert.Equal(new[] { "vault" }, saved.purchasedPacks.Where(p => p.Value).Select(p => p.Key));
         }
         finally
@@ -145,14 +145,15 @@ public class ShopTests : IClassFixture<ShopTests.Server>
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             Url = "http://127.0.0.1:" + port + "/";
-            process = Process.Start(new ProcessStartInfo("dotnet", "run --project \"" + Path.Combine(HostRun.Root, "stubs", "server") + "\" -- " + port)
+            process = Process.Start(new ProcessStartInfo("dotnet", "\"" + HostRun.Built(Path.Combine("stubs", "server")) + "\" " + port)
             {
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
                 UseShellExecute = false,
             });
-            process.ErrorDataReceived += (s, e) => { };
-            process.OutputDataReceived += (s, e) => { };
+            var output = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            process.ErrorDataReceived += (s, e) => output.Enqueue(e.Data);
+            process.OutputDataReceived += (s, e) => output.Enqueue(e.Data);
             process.BeginErrorReadLine();
             process.BeginOutputReadLine();
             using var client = new HttpClient();
@@ -168,7 +169,8 @@ public class ShopTests : IClassFixture<ShopTests.Server>
                     System.Threading.Thread.Sleep(100);
                 }
             }
-            throw new InvalidOperationException("the server stand-in did not start");
+            process.WaitForExit(1000);
+            throw new InvalidOperationException("the server stand-in did not start:\n" + string.Join("\n", output));
         }
 
         public void Dispose()
