@@ -25,7 +25,9 @@ public class ChallengeTests : IClassFixture<ShopTests.Server>
         Assert.Contains("timerBgAnimator ShowEnd", played);
         Assert.Contains("gs_challenge_creator_complete", played);
         Assert.Contains("\"owner\":{\"id\":", played);
-        Assert.Contains("\"played\":true,\"result\":{\"score\":78,\"wordsMade\":3}", played);
+        // The secret word and its detective are picked at random, so the scores are read from what was sent.
+        var ownerScore = Regex.Match(played, "\"played\":true,\"result\":\\{\"score\":(\\d+),\"wordsMade\":3\\}").Groups[1].Value;
+        Assert.NotEmpty(ownerScore);
         var link = Regex.Match(played, "Sharing.ShareString \"\" (https://playwf.example/c/\\S+)").Groups[1].Value;
         Assert.NotEmpty(link);
 
@@ -33,15 +35,17 @@ public class ChallengeTests : IClassFixture<ShopTests.Server>
             + "loadedGameScreen/title; tap " + Mp + "loadedGameScreen/actionButton; wait 8; drag -1.5 0.5 -1.5 1.5 -0.5 1.5; "
             + "wait 125; show " + Mp + "finalResultScreen", null, own.Url);
         Assert.Contains("\"Your friend found 3 words", friend);
-        Assert.Contains("score1 (0, 0) \"9\"", friend);
+        var friendScore = Regex.Match(friend, "\"played\":true,\"result\":\\{\"score\":(\\d+),\"wordsMade\":1\\}").Groups[1].Value;
+        Assert.NotEmpty(friendScore);
+        Assert.Contains("score1 (0, 0) \"" + friendScore + "\"", friend);
         Assert.Contains("words1 (0, 0) \"1 words\"", friend);
-        Assert.Contains("score2 (0, 0) \"78\"", friend);
+        Assert.Contains("score2 (0, 0) \"" + ownerScore + "\"", friend);
         Assert.Contains("words2 (0, 0) \"3 words\"", friend);
 
         var back = HostRun.Run("game", "wait 6; show GameRoot/MultiplayerManager", owner, own.Url);
         Assert.Contains("FirebaseMessaging.MessageReceived You, Them", back);
-        Assert.Contains("growl (0, 0)\n  growlPlayer1Score (0, 0) \"78\"", back);
-        Assert.Contains("growlPlayer2Score (0, 0) \"9\"", back);
+        Assert.Contains("growl (0, 0)\n  growlPlayer1Score (0, 0) \"" + ownerScore + "\"", back);
+        Assert.Contains("growlPlayer2Score (0, 0) \"" + friendScore + "\"", back);
         Assert.DoesNotContain("Exception", played + friend + back);
     }
 
