@@ -82,11 +82,6 @@ namespace obnorix
         public static GameMode GAME_MODE;
         public static MultiplayerGameMode MULTIPLAYER_GAME_MODE;
         /// <summary>
-        /// The multiplayer modes under the name OverlayMediator reads, GameData.GameMode.REAL_TIME.
-        /// </summary>
-        public static readonly MultiplayerModes GameMode = new MultiplayerModes();
-        public class MultiplayerModes { public readonly MultiplayerGameMode REAL_TIME = MultiplayerGameMode.REAL_TIME; }
-        /// <summary>
         /// -1 means no level has been loaded yet.
         /// </summary>
         public int lastLoadedLevel = -1;

@@ -187,7 +187,7 @@ namespace obnorix.gamescene
 		/// share overlay with player 0's score.
 		/// </summary>
 		private void HandleTimesUp () {
-			if ( GameData.MULTIPLAYER_GAME_MODE == GameData.GameMode.REAL_TIME ) {
+			if ( GameData.MULTIPLAYER_GAME_MODE == MultiplayerGameMode.REAL_TIME ) {
 				view.overlayBg.gameObject.SetActive(true);
 				view.timesUpOverlay.SetActive(false);
 				view.multiplayerScore.text = string.Empty + gameData.players[0].score;
@@ -217,7 +217,7 @@ namespace obnorix.gamescene
 		/// animation.
 		/// </summary>
 		private void HandleHideTimesUp () {
-			if ( GameData.MULTIPLAYER_GAME_MODE == GameData.GameMode.REAL_TIME ) {
+			if ( GameData.MULTIPLAYER_GAME_MODE == MultiplayerGameMode.REAL_TIME ) {
 				StartCoroutine(PlayTimesUpAndShare());
 			} else {
 				StartCoroutine(PlayHideTimesUp());
@@ -228,7 +228,7 @@ namespace obnorix.gamescene
 		/// Skips the timed waits and goes straight to the result screen.
 		/// </summary>
 		private void HandleKillTimesUp () {
-			if ( GameData.MULTIPLAYER_GAME_MODE == GameData.GameMode.REAL_TIME ) {
+			if ( GameData.MULTIPLAYER_GAME_MODE == MultiplayerGameMode.REAL_TIME ) {
 				view.shareGameOverlay.SetActive(false);
 			} else {
 				view.timesUpOverlay.SetActive(false);
