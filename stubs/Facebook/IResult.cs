@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK's Facebook.Unity.IResult and AccessToken (no Facebook here: nobody is signed in).
+// Stand-in for the Facebook SDK's Facebook.Unity.IResult and AccessToken (no Facebook here).
 namespace Facebook.Unity
 {
     public interface IResult
@@ -7,6 +7,5 @@ namespace Facebook.Unity
 
     public class AccessToken
     {
-        public static AccessToken CurrentAccessToken { get { return null; } }
     }
 }

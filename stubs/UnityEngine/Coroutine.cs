@@ -14,14 +14,12 @@ namespace UnityEngine
         List<Coroutine> waiters;
 
         internal readonly MonoBehaviour Owner;
-        internal readonly IEnumerator Root;
         internal readonly string MethodName;
         internal bool Done { get; private set; }
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
             Owner = owner;
-            Root = routine;
             MethodName = methodName;
             stack.Push(routine);
         }

@@ -1,15 +1,13 @@
-// Stand-in for Unity's UnityEngine.Bounds (no engine here): a box by its centre and size, as a sprite reports it.
+// Stand-in for Unity's UnityEngine.Bounds (no engine here): the size of a box, as a sprite reports it.
 namespace UnityEngine
 {
     public struct Bounds
     {
-        public Bounds(Vector3 center, Vector3 size)
+        internal Bounds(Vector3 size)
         {
-            this.center = center;
             this.size = size;
         }
 
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; }
+        public Vector3 size { get; private set; }
     }
 }

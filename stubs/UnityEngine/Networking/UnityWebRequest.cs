@@ -5,6 +5,8 @@ namespace UnityEngine.Networking
 {
     public class UnityWebRequest
     {
+        readonly string url;
+        readonly string method;
         byte[] body;
         UnityWebRequestAsyncOperation operation;
 
@@ -17,28 +19,20 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, "GET"); }
         public static UnityWebRequest Put(string uri, byte[] bodyData) { return new UnityWebRequest(uri, "PUT") { body = bodyData }; }
 
-        public string url { get; private set; }
-        public string method { get; private set; }
         public DownloadHandler downloadHandler { get; private set; } = new DownloadHandler();
-        public bool isDone { get; private set; }
-        public long responseCode { get; private set; }
         public string error { get; private set; }
-        public bool isNetworkError { get; private set; }
-        public bool isHttpError { get { return responseCode >= 400; } }
-        public bool isError { get { return isNetworkError; } }
+        public bool isError { get; private set; }
 
         public UnityWebRequestAsyncOperation Send()
         {
             if (operation != null)
                 throw new InvalidOperationException("UnityWebRequest has already been sent");
-            operation = new UnityWebRequestAsyncOperation(this);
+            operation = new UnityWebRequestAsyncOperation();
             WebTransport.Start(url, method, body, null, answer =>
             {
-                isNetworkError = answer.networkError != null;
-                responseCode = answer.code;
+                isError = answer.networkError != null;
                 downloadHandler.received = answer.data;
-                error = answer.networkError ?? (isHttpError ? "HTTP/1.1 " + answer.code + " " + answer.reason : null);
-                isDone = true;
+                error = answer.networkError ?? (answer.code >= 400 ? "HTTP/1.1 " + answer.code + " " + answer.reason : null);
                 operation.SetDone();
             });
             return operation;

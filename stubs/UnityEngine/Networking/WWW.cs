@@ -8,12 +8,12 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction
     {
         byte[] received = new byte[0];
+        bool isDone;
 
         public WWW(string url) : this(url, null, null) { }
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            this.url = url;
             WebTransport.Start(url, postData == null ? "GET" : "POST", postData, headers, answer =>
             {
                 received = answer.data;
@@ -22,8 +22,6 @@ namespace UnityEngine
             });
         }
 
-        public string url { get; private set; }
-        public bool isDone { get; private set; }
         public string error { get; private set; }
         public byte[] bytes { get { return received; } }
         public string text { get { return Encoding.UTF8.GetString(received); } }

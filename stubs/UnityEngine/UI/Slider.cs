@@ -10,7 +10,6 @@ namespace UnityEngine.UI
         float current;
 
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-        public float minValue { get; set; } = 0f;
         public float maxValue { get; set; } = 1f;
 
         public float value
@@ -18,7 +17,7 @@ namespace UnityEngine.UI
             get { return current; }
             set
             {
-                float v = value < minValue ? minValue : value > maxValue ? maxValue : value;
+                float v = value < 0f ? 0f : value > maxValue ? maxValue : value;
                 if (v == current)
                     return;
                 current = v;

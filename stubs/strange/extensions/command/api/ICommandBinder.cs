@@ -4,6 +4,5 @@ namespace strange.extensions.command.api
     public interface ICommandBinder
     {
         ICommandBinding Bind(object key);
-        void Unbind(object key);
     }
 }

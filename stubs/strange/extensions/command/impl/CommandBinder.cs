@@ -33,11 +33,6 @@ namespace strange.extensions.command.impl
             return binding;
         }
 
-        public void Unbind(object key)
-        {
-            bindings.Remove(key);
-        }
-
         public void Trigger(object key, IEvent evt)
         {
             CommandBinding binding;

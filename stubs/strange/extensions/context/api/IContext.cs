@@ -4,8 +4,6 @@ namespace strange.extensions.context.api
     public interface IContext
     {
         IContext Start();
-        void Launch();
-        object GetContextView();
         void AddView(object view);
         void RemoveView(object view);
     }

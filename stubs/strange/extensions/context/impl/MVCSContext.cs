@@ -104,11 +104,6 @@ namespace strange.extensions.context.impl
         {
         }
 
-        public object GetContextView()
-        {
-            return contextView;
-        }
-
         public void AddView(object view)
         {
             if (mapped)

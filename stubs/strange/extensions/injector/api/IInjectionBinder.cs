@@ -7,11 +7,8 @@ namespace strange.extensions.injector.api
     {
         IInjectionBinding Bind<T>();
         IInjectionBinding Bind(Type type);
-        void Unbind<T>();
-        void Unbind(Type type, object name);
         T GetInstance<T>();
         T GetInstance<T>(object name);
-        object GetInstance(Type type);
         object GetInstance(Type type, object name);
         void Inject(object target);
     }

@@ -14,10 +14,6 @@ namespace strange.extensions.injector.impl
         readonly List<InjectionBinding> bindings = new List<InjectionBinding>();
         readonly InjectionBinder parent;
 
-        public InjectionBinder() : this(null)
-        {
-        }
-
         public InjectionBinder(InjectionBinder parent)
         {
             this.parent = parent;
@@ -35,16 +31,6 @@ namespace strange.extensions.injector.impl
             return binding;
         }
 
-        public void Unbind<T>()
-        {
-            Unbind(typeof(T), null);
-        }
-
-        public void Unbind(Type type, object name)
-        {
-            bindings.RemoveAll(b => Matches(b, type, name));
-        }
-
         public T GetInstance<T>()
         {
             return (T)GetInstance(typeof(T), null);
@@ -53,11 +39,6 @@ namespace strange.extensions.injector.impl
         public T GetInstance<T>(object name)
         {
             return (T)GetInstance(typeof(T), name);
-        }
-
-        public object GetInstance(Type type)
-        {
-            return GetInstance(type, null);
         }
 
         public object GetInstance(Type type, object name)

@@ -7,6 +7,5 @@ namespace strange.extensions.mediation.api
     {
         IMediationBinding Bind<T>();
         IMediationBinding Bind(Type viewType);
-        void Unbind(Type viewType);
     }
 }

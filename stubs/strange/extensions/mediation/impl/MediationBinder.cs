@@ -41,11 +41,6 @@ namespace strange.extensions.mediation.impl
             return binding;
         }
 
-        public void Unbind(Type viewType)
-        {
-            bindings.Remove(viewType);
-        }
-
         public void Register(View view)
         {
             injectionBinder.Inject(view);

@@ -12,8 +12,6 @@ namespace strange.extensions.mediation.impl
         IContext context;
         ContextView waitingOn;
 
-        public bool registeredWithContext { get { return context != null; } }
-
         protected virtual void Awake()
         {
             RegisterWithContext();
