@@ -1,6 +1,5 @@
 // Stand-in for Prime31's GoKitLite (no engine here): scale and local-position tweens advanced on the engine loop.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Prime31.GoKitLite
@@ -15,8 +14,6 @@ namespace Prime31.GoKitLite
     public class GoKitLite
     {
         static GoKitLite singleton;
-        readonly List<Tween> live = new List<Tween>();
-        bool pumping;
 
         public static GoKitLite instance { get { return singleton ?? (singleton = new GoKitLite()); } }
 
@@ -30,30 +27,10 @@ namespace Prime31.GoKitLite
             return Add(new Tween(transform, duration, targetPosition, isRelative, () => transform.localPosition, v => transform.localPosition = v));
         }
 
-        Tween Add(Tween tween)
+        static Tween Add(Tween tween)
         {
-            live.Add(tween);
-            if (!pumping)
-            {
-                pumping = true;
-                Engine.Post(Tick);
-            }
+            Engine.EachFrame(() => tween.Advance(Time.deltaTime));
             return tween;
-        }
-
-        void Tick()
-        {
-            foreach (var tween in live.ToArray())
-            {
-                bool done;
-                try { done = tween.Advance(Time.deltaTime); }
-                catch (Exception e) { Debug.LogException(e); done = true; }
-                if (done)
-                    live.Remove(tween);
-            }
-            pumping = live.Count > 0;
-            if (pumping)
-                Engine.Post(Tick);
         }
 
         public class Tween

@@ -60,6 +60,9 @@ namespace UnityEngine
         /// <summary>Thread-safe: runs the action on the loop at the start of the next frame.</summary>
         public static void Post(Action action) { posted.Enqueue(action); }
 
+        /// <summary>Runs the step at the start of each frame until it returns true or throws (tweens).</summary>
+        internal static void EachFrame(Func<bool> step) { Post(() => { if (!step()) EachFrame(step); }); }
+
         /// <summary>Real outside work (a web request): the next frame waits for it (up to 30 s), so simulated time does not race it.</summary>
         public static void Hold(Task work)
         {
