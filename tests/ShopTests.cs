@@ -27,13 +27,16 @@ public class ShopTests : IClassFixture<ShopTests.Server>
     {
         var folder = Prepared(12);
         var script = "wait 15; tap GameRoot/GameView/mainMenuView/playButton; wait 3; call " + Vault
-            + " SelectPack; wait 3; show " + Vault + "; show GameRoot/OverlayView/warnView/message";
+            + " SelectPack; wait 3; show " + Vault + "; show GameRoot/OverlayView/warnView/message; tap GameRoot/OverlayView/warnView/button; wait 2; "
+            + "tap GameRoot/PackMenuView/backButton; wait 3; tap GameRoot/GameView/mainMenuView/settingsButton; wait 2; "
+            + "tap GameRoot/SettingsView/restorePurchase; wait 3; show GameRoot/OverlayView/warnView/message";
         var online = HostRun.Run("game", script, folder, server.Url);
         Assert.Contains("UnityPurchasing.InitiatePurchase book13_1: unpaid", online);
         Assert.Contains("\"Your payment has been declined.", online);
         Assert.Contains("priceLabel (0, 0) \"GET\"", online);
-        // On this platform the restore is the store's start-up pass over receipts: it runs and restores nothing.
-        Assert.Contains("UnityPurchasing.Initialize", online);
+        // The settings' restore button asks the store, which has nothing to restore.
+        Assert.Contains("RestorePurchases started", online);
+        Assert.Contains("\"Your purchases were restored. You may need to reload the game.\"", online);
         Assert.DoesNotContain("RESTORED PACK", online);
         // Offline the store is never created, so the same tap is refused before any purchase.
         var offline = HostRun.Run("game", script, folder);
@@ -43,9 +46,12 @@ public class ShopTests : IClassFixture<ShopTests.Server>
     }
 
     [Fact]
-    public void PaidAnswerUnlocksThatPackAndNoOther()
+    public void ATestsOwnPaidAnswerIsRefusedByTheReceiptCheck()
     {
         GameData.DATA_STATE_DIRECTORY = HostRun.NewFolder();
+        var console = Console.Out;
+        var output = new StringWriter();
+        Console.SetOut(output);
         Environment.SetEnvironmentVariable("GAME_SERVER", server.Url);
         Engine.BeginLoad();
         var go = new GameObject("GameRoot");
@@ -66,11 +72,12 @@ public class ShopTests : IClassFixture<ShopTests.Server>
             Engine.RunOnLoop(() => dispatcher.Dispatch(CommandEvents.SELECT_PACK_COMMAND, new LoadPackVO(12, "vault", 0)));
             Engine.RunFor(3);
 
-            var saved = SavedState(GameData.DATA_STATE_DIRECTORY);
-            Assert.Equal(new[] { "vault" }, saved.purchasedPacks.Where(p => p.Value).Select(p => p.Key));
+            Assert.Contains("Invalid receipt, not unlocking content", output.ToString());
+            Assert.False(puzzleData.gamePuzzleState.purchasedPacks["vault"]);
         }
         finally
         {
+            Console.SetOut(console);
             Environment.SetEnvironmentVariable("GAME_SERVER", null);
             UnityEngine.Object.Destroy(go);
             Engine.Frame();

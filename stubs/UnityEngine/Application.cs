@@ -36,7 +36,8 @@ namespace UnityEngine
             }
         }
 
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        // A platform the game ships on, so the store's receipt check and restore purchases run as they do there.
+        public static RuntimePlatform platform { get { return RuntimePlatform.IPhonePlayer; } }
         public static int targetFrameRate { get; set; } = -1;
         public static string bundleIdentifier { get { return identifier; } }
         public static string identifier { get { return "com.example.wordgame"; } }
