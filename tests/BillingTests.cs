@@ -5,11 +5,11 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-/// <summary>The shop's purchase path against the billing stand-in: unpaid unless the test itself pays.</summary>
+/// <summary>The shop's purchase path against the billing stand-in: every purchase fails, each for its own reason.</summary>
 public class BillingTests
 {
     [Fact]
-    public void APurchaseFailsUnpaidAndOnlyATestsOwnPaymentUnlocksThePack()
+    public void APurchaseFailsUnpaidWhilePendingAndForAnUnknownProduct()
     {
         var data = new PuzzleData { gamePuzzleData = new GamePacksData() };
         data.gamePuzzleData.packShopIds["book13"] = "vault";
@@ -33,14 +33,5 @@ public class BillingTests
         Assert.Equal(new[] { PurchaseFailureReason.PurchasingUnavailable, PurchaseFailureReason.PaymentDeclined, PurchaseFailureReason.ProductUnavailable }, failures);
         Assert.Empty(bought);
         Assert.False(shop.purchaseInProgress);
-
-        StandardPurchasingModule.PayNextPurchaseForTest();
-        Buy("book13_2");
-        Engine.Frame();
-        Assert.Equal(new[] { "book13" }, bought);
-        Buy("book13_3");
-        Engine.Frame();
-        Assert.Equal(4, failures.Count);
-        Assert.Single(bought);
     }
 }

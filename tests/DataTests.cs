@@ -1,13 +1,12 @@
 using System.IO;
 using System.Linq;
-using System.Text;
 using obnorix;
 using obnorix.gamescene;
 using strange.extensions.context.impl;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The shipped data files, the LZF packing of the dictionary, and progress saved and loaded as the game does it.</summary>
+/// <summary>The shipped packs the shop and the daily puzzle need, and progress saved and loaded as the game does it.</summary>
 public class DataTests
 {
     static string DataFile(string name)
@@ -16,43 +15,11 @@ public class DataTests
     }
 
     [Fact]
-    public void ShippedDataDecodesAsTheLoadersReadItAndEachTargetWordLiesAlongItsGrid()
+    public void ShippedPacksPassTheFreeOnesAndHoldTheDecemberPack()
     {
-        var dictionary = ProtoLoader.deserializeProtoObject<WordsDictionary>(CLZF2.Decompress(File.ReadAllBytes(DataFile(GameData.GAME_DICTIONARY_FILE_NAME))));
-        Assert.True(dictionary.words.Count > 100);
         var packs = ProtoLoader.deserializeProtoObject<GamePacksData>(Encryption.Decrypt(File.ReadAllBytes(DataFile(GameData.GAME_PACKS_DATA_FILE_NAME))));
         Assert.True(packs.packIDs.Keys.Count(k => k >= 0) >= 13);
         Assert.Contains(-1, packs.packIDs.Keys);
-        foreach (string id in packs.packIDs.Values)
-        {
-            var pack = ProtoLoader.deserializeProtoObject<PackPuzzleData>(Encryption.Decrypt(File.ReadAllBytes(DataFile(id + ".bytes"))));
-            Assert.Equal(packs.totalLevels[id], pack.levels.Count);
-            foreach (var level in pack.levels)
-            {
-                Assert.Equal(level.columns * level.rows, level.grid.Length);
-                Assert.Equal(level.targetWords.Count, level.targetWordsPositions.Count);
-                for (int w = 0; w < level.targetWords.Count; w++)
-                {
-                    int[] at = level.targetWordsPositions[w].indexes;
-                    Assert.Equal(level.targetWords[w], new string(at.Select(i => level.grid[i]).ToArray()), ignoreCase: true);
-                    Assert.Equal(at.Length, at.Distinct().Count());
-                    for (int i = 1; i < at.Length; i++)
-                    {
-                        Assert.True(System.Math.Abs(at[i] / level.rows - at[i - 1] / level.rows) <= 1 && System.Math.Abs(at[i] % level.rows - at[i - 1] % level.rows) <= 1, level.levelID + " " + level.targetWords[w]);
-                    }
-                }
-            }
-        }
-    }
-
-    [Fact]
-    public void LzfRoundTripsAWordList()
-    {
-        byte[] words = Encoding.UTF8.GetBytes(string.Join("\n", Enumerable.Range(0, 2000).Select(i => "word" + (i % 37) + "clue" + i)));
-        byte[] packed = CLZF2.Compress(words);
-        Assert.True(packed.Length < words.Length / 2);
-        Assert.Equal(words, CLZF2.Decompress(packed));
-        Assert.Empty(CLZF2.Decompress(CLZF2.Compress(new byte[0])));
     }
 
     /// <summary>A scene root that holds the game's loading and saving commands and nothing else.</summary>

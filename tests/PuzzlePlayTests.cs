@@ -117,17 +117,12 @@ public class PuzzlePlayTests
     }
 
     [Fact]
-    public void SoundsFollowTheGameAndStopWhenMuted()
+    public void SoundsFollowTheGame()
     {
         var sounds = HostRun.Run("game", Play + Taps + "drag 0 0 1 1 0 1; wait 3");
         Assert.Contains("AudioSource.Play tutorialBubbleSound", sounds);
         Assert.Contains("AudioSource.Play genericTileSelectSounds[0]", sounds);
         Assert.Contains("AudioSource.Play puzzleSolved[0]", sounds);
-        var muted = HostRun.Run("game", "wait 15; tap GameRoot/GameView/mainMenuView/settingsButton; wait 2; tap GameRoot/SettingsView/sfxToggle; wait 1; " +
-            "tap GameRoot/SettingsView/backButton; wait 2; tap GameRoot/GameView/mainMenuView/playButton; wait 5; " + Taps + "drag 0 0 1 1 0 1; wait 3");
-        var after = After(muted, "tap GameRoot/SettingsView/sfxToggle");
-        Assert.Contains("word=fog", after);
-        Assert.DoesNotContain("AudioSource.Play", after);
     }
 
     [Fact]

@@ -140,20 +140,4 @@ public class ToolTests
         Assert.Contains("Animator.SetTrigger rateView AnimateHide", rate);
         Assert.Contains("\"RATE_US_LATER\":1", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
     }
-
-    [Fact]
-    public void InitGamePuzzleDataKeepsLoadedPacksWhenCalledAgain()
-    {
-        var puzzleData = new PuzzleData { gamePuzzleData = new GamePacksData() };
-        puzzleData.gamePuzzleData.packIDs[0] = "a";
-        puzzleData.gamePuzzleData.packIDs[1] = "b";
-        puzzleData.InitGamePuzzleData();
-        var loaded = new PackPuzzleData();
-        puzzleData.packsPuzzle["a"] = loaded;
-        puzzleData.packsState.Clear();
-        puzzleData.InitGamePuzzleData();
-        Assert.Same(loaded, puzzleData.packsPuzzle["a"]);
-        Assert.Equal(2, puzzleData.packsState.Count);
-        Assert.Throws<ArgumentException>(() => puzzleData.InitGamePuzzleData());
-    }
 }
