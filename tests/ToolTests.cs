@@ -103,9 +103,32 @@ public class ToolTests
     }
 
     [Fact]
-    public void PlayerIsNotOnlineWithoutInternet()
+    public void PlayerIsOnlineWhenAPageAnswersAndNotWhenNothingDoes()
     {
-        Assert.False(IsOnline.IsPlayerOnline());
+        // The request goes through a proxy on this machine: a page there, then a closed port.
+        using var page = new TcpListener(IPAddress.Loopback, 0);
+        page.Start();
+        var served = Task.Run(() =>
+        {
+            using var client = page.AcceptTcpClient();
+            var stream = client.GetStream();
+            stream.Read(new byte[8192], 0, 8192);
+            var body = "<html><head><title>A page</title></head><body>" + new string('x', 80) + "</body></html>";
+            var reply = System.Text.Encoding.UTF8.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n" + body);
+            stream.Write(reply, 0, reply.Length);
+        });
+        var proxy = WebRequest.DefaultWebProxy;
+        try
+        {
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)page.LocalEndpoint).Port);
+            Assert.True(IsOnline.IsPlayerOnline());
+            page.Stop();
+            Assert.False(IsOnline.IsPlayerOnline());
+        }
+        finally
+        {
+            WebRequest.DefaultWebProxy = proxy;
+        }
     }
 
     [Fact]
