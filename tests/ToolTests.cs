@@ -1,9 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
-using obnorix;
+using obnorix.gamescene;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>QA tool, settings, notifications, analytics, the scene's small scripts, share and overlays.</summary>
@@ -93,13 +96,33 @@ public class ToolTests
         var output = HostRun.Run("game", "wait 3; add GameRoot Debugger; add GameRoot ClueMeterTests; add GameRoot TestClueMeter; add GameRoot SorterTest; "
             + "add GameRoot LevelMenutest; add GameRoot TextureScroll; add GameRoot DialogueView; add GameRoot SelectorView; "
             + "call GameRoot/Debugger Log hello; call GameRoot/ClueMeterTests PlayShake; call GameRoot/DialogueView Hide; wait 9; "
-            + "show GameRoot/DialogueView; show GameRoot/Debugger; show GameRoot/TestClueMeter/cluesLabel");
+            + "show GameRoot/DialogueView; show GameRoot/Debugger; show GameRoot/TestClueMeter/cluesLabel; show GameRoot/LevelMenutest/menuContainer");
         Assert.DoesNotContain("missing type", output);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("label (0, 0) \"\"", output);
         Assert.Contains("Animator.SetTrigger clueMeterAnimator ShowShake", output);
         Assert.Contains("cluesLabel (0, 0) \"3\"", output);
         Assert.Contains("no object at GameRoot/DialogueView", output);
+        Assert.Contains("levelItemPrefab(Clone)#19 (", output);
+        Assert.DoesNotContain("levelItemPrefab(Clone)#20", output);
+
+        // What the host cannot show, read in-process: the scroll moves its image, the sorter orders its tiles
+        // by cell. SelectorView's trigger messages come from physics, which nothing here runs.
+        var scroll = new GameObject("scroll").AddComponent<TextureScroll>();
+        scroll.rawImage = scroll.gameObject.AddComponent<RawImage>();
+        var sorter = new GameObject("sorter").AddComponent<SorterTest>();
+        sorter.tiles = new GridTileView[3];
+        for (int i = 0; i < 3; i++)
+        {
+            sorter.tiles[i] = new GameObject("tile").AddComponent<GridTileView>();
+            sorter.tiles[i].gameObject.AddComponent<TileSorter>().renderers = new[] { sorter.tiles[i].gameObject.AddComponent<SpriteRenderer>() };
+        }
+        Engine.RunFor(0.5f);
+        Assert.True(scroll.rawImage.uvRect.y > 0);
+        Assert.Equal(new[] { 0, 11, 22 }, sorter.tiles.Select(t => t.GetComponent<SpriteRenderer>().sortingOrder));
+        foreach (var go in sorter.tiles.Select(t => t.gameObject).Append(sorter.gameObject).Append(scroll.gameObject))
+            UnityEngine.Object.Destroy(go);
+        Engine.Frame();
     }
 
     [Fact]
