@@ -103,17 +103,53 @@ public class ShopTests : IClassFixture<ShopTests.Server>
     }
 
     [Fact]
-    public void DailyButtonOpensTheHolidayLevelForTheDay()
+    public void DailyPuzzleOfADayIsPlayedToItsEndAndPromisesTomorrow()
     {
-        var output = HostRun.Run("game", "wait 15; show GameRoot/GameView/mainMenuView/dailyPuzzleButton; "
-            + "tap GameRoot/GameView/mainMenuView/dailyPuzzleButton; wait 5; show GameRoot/GameView");
-        if (DateTime.Now.Month != 12)
+        // The main menu lists its daily button in December only.
+        var menu = HostRun.Run("game", "wait 15; show GameRoot/GameView/mainMenuView");
+        Assert.Equal(DateTime.Now.Month == 12, menu.Contains("dailyPuzzleButton ("));
+
+        // In any month, the day's puzzle as the main menu starts it, on the host's scene in this process.
+        GameData.DATA_STATE_DIRECTORY = HostRun.NewFolder();
+        Engine.BeginLoad();
+        var go = (GameObject)System.Reflection.Assembly.LoadFrom(HostRun.Built("host")).GetType("Host.Scene").GetMethod("LoadGame").Invoke(null, null);
+        Engine.EndLoad();
+        try
         {
-            Assert.Contains("no object at GameRoot/GameView/mainMenuView/dailyPuzzleButton", output);
-            return;
+            Engine.RunFor(15);
+            var binder = ((GameRootContext)go.GetComponent<GameRoot>().context).injectionBinder;
+            var dispatcher = (IEventDispatcher)binder.GetInstance<IEventDispatcher>(ContextKeys.CONTEXT_DISPATCHER);
+            var game = go.GetComponentInChildren<GameView>();
+            Engine.RunOnLoop(() => dispatcher.Dispatch(TransitionEvents.JUMP_TO_DAILY_PUZZLE_FROM_MAIN_MENU, 4));
+            Engine.RunFor(5);
+            Assert.Equal("DECEMBER MYSTERIES", game.packTitle.text);
+            Assert.Equal("Puzzle 5", game.levelNumber.text);
+
+            var level = binder.GetInstance<PuzzleData>().levelPuzzle;
+            var tiles = binder.GetInstance<GridData>().gridTiles;
+            foreach (var word in level.targetWordsPositions)
+            {
+                for (int i = 0; i < word.indexes.Length; i++)
+                {
+                    Input.SetPointer(i == 0 ? TouchPhase.Began : TouchPhase.Moved, tiles[word.indexes[i]].transform.position);
+                    Engine.Frame();
+                }
+                Input.SetPointer(TouchPhase.Ended, tiles[word.indexes[word.indexes.Length - 1]].transform.position);
+                Engine.RunFor(2);
+            }
+            Engine.RunFor(20);
+            var prompt = go.GetComponentInChildren<OverlayView>().notificationView;
+            Assert.True(prompt.viewGameObject.activeSelf);
+            Assert.Equal("We'll have a new puzzle tomorrow", prompt.title.text);
+            Engine.RunOnLoop(() => prompt.button1.Press());
+            Engine.RunFor(2);
+            Assert.False(prompt.viewGameObject.activeSelf);
         }
-        Assert.Contains("packTitle (0, 0) \"DECEMBER MYSTERIES\"", output);
-        Assert.Contains("levelNumber (0, 0) \"Puzzle " + DateTime.Now.Day + "\"", output);
+        finally
+        {
+            UnityEngine.Object.Destroy(go);
+            Engine.Frame();
+        }
     }
 
     /// <summary>A player's folder with the first packs complete, past the tutorials, with the day's video count.</summary>
