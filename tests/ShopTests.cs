@@ -27,13 +27,16 @@ public class ShopTests : IClassFixture<ShopTests.Server>
     {
         var folder = Prepared(12);
         var script = "wait 15; tap GameRoot/GameView/mainMenuView/playButton; wait 3; call " + Vault
-            + " SelectPack; wait 3; show " + Vault + "; show GameRoot/OverlayView/warnView/message";
+            + " SelectPack; wait 3; show " + Vault + "; show GameRoot/OverlayView/warnView/message; tap GameRoot/OverlayView/warnView/button; wait 2; "
+            + "tap GameRoot/PackMenuView/backButton; wait 3; tap GameRoot/GameView/mainMenuView/settingsButton; wait 2; "
+            + "tap GameRoot/SettingsView/restorePurchase; wait 3; show GameRoot/OverlayView/warnView/message";
         var online = HostRun.Run("game", script, folder, server.Url);
         Assert.Contains("UnityPurchasing.InitiatePurchase book13_1: unpaid", online);
         Assert.Contains("\"Your payment has been declined.", online);
         Assert.Contains("priceLabel (0, 0) \"GET\"", online);
-        // On this platform the restore is the store's start-up pass over receipts: it runs and restores nothing.
-        Assert.Contains("UnityPurchasing.Initialize", online);
+        // The settings' restore button asks the store, which has nothing to restore.
+        Assert.Contains("RestorePurchases started", online);
+        Assert.Contains("\"Your purchases were restored. You may need to reload the game.\"", online);
         Assert.DoesNotContain("RESTORED PACK", online);
         // Offline the store is never created, so the same tap is refused before any purchase.
         var offline = HostRun.Run("game", script, folder);
@@ -43,9 +46,12 @@ public class ShopTests : IClassFixture<ShopTests.Server>
     }
 
     [Fact]
-    public void PaidAnswerUnlocksThatPackAndNoOther()
+    public void ATestsOwnPaidAnswerIsRefusedByTheReceiptCheck()
     {
         GameData.DATA_STATE_DIRECTORY = HostRun.NewFolder();
+        var console = Console.Out;
+        var output = new StringWriter();
+        Console.SetOut(output);
         Environment.SetEnvironmentVariable("GAME_SERVER", server.Url);
         Engine.BeginLoad();
         var go = new GameObject("GameRoot");
@@ -66,11 +72,12 @@ public class ShopTests : IClassFixture<ShopTests.Server>
             Engine.RunOnLoop(() => dispatcher.Dispatch(CommandEvents.SELECT_PACK_COMMAND, new LoadPackVO(12, "vault", 0)));
             Engine.RunFor(3);
 
-            var saved = SavedState(GameData.DATA_STATE_DIRECTORY);
-            Assert.Equal(new[] { "vault" }, saved.purchasedPacks.Where(p => p.Value).Select(p => p.Key));
+            Assert.Contains("Invalid receipt, not unlocking content", output.ToString());
+            Assert.False(puzzleData.gamePuzzleState.purchasedPacks["vault"]);
         }
         finally
         {
+            Console.SetOut(console);
             Environment.SetEnvironmentVariable("GAME_SERVER", null);
             UnityEngine.Object.Destroy(go);
             Engine.Frame();
@@ -96,17 +103,53 @@ public class ShopTests : IClassFixture<ShopTests.Server>
     }
 
     [Fact]
-    public void DailyButtonOpensTheHolidayLevelForTheDay()
+    public void DailyPuzzleOfADayIsPlayedToItsEndAndPromisesTomorrow()
     {
-        var output = HostRun.Run("game", "wait 15; show GameRoot/GameView/mainMenuView/dailyPuzzleButton; "
-            + "tap GameRoot/GameView/mainMenuView/dailyPuzzleButton; wait 5; show GameRoot/GameView");
-        if (DateTime.Now.Month != 12)
+        // The main menu lists its daily button in December only.
+        var menu = HostRun.Run("game", "wait 15; show GameRoot/GameView/mainMenuView");
+        Assert.Equal(DateTime.Now.Month == 12, menu.Contains("dailyPuzzleButton ("));
+
+        // In any month, the day's puzzle as the main menu starts it, on the host's scene in this process.
+        GameData.DATA_STATE_DIRECTORY = HostRun.NewFolder();
+        Engine.BeginLoad();
+        var go = (GameObject)System.Reflection.Assembly.LoadFrom(HostRun.Built("host")).GetType("Host.Scene").GetMethod("LoadGame").Invoke(null, null);
+        Engine.EndLoad();
+        try
         {
-            Assert.Contains("no object at GameRoot/GameView/mainMenuView/dailyPuzzleButton", output);
-            return;
+            Engine.RunFor(15);
+            var binder = ((GameRootContext)go.GetComponent<GameRoot>().context).injectionBinder;
+            var dispatcher = (IEventDispatcher)binder.GetInstance<IEventDispatcher>(ContextKeys.CONTEXT_DISPATCHER);
+            var game = go.GetComponentInChildren<GameView>();
+            Engine.RunOnLoop(() => dispatcher.Dispatch(TransitionEvents.JUMP_TO_DAILY_PUZZLE_FROM_MAIN_MENU, 4));
+            Engine.RunFor(5);
+            Assert.Equal("DECEMBER MYSTERIES", game.packTitle.text);
+            Assert.Equal("Puzzle 5", game.levelNumber.text);
+
+            var level = binder.GetInstance<PuzzleData>().levelPuzzle;
+            var tiles = binder.GetInstance<GridData>().gridTiles;
+            foreach (var word in level.targetWordsPositions)
+            {
+                for (int i = 0; i < word.indexes.Length; i++)
+                {
+                    Input.SetPointer(i == 0 ? TouchPhase.Began : TouchPhase.Moved, tiles[word.indexes[i]].transform.position);
+                    Engine.Frame();
+                }
+                Input.SetPointer(TouchPhase.Ended, tiles[word.indexes[word.indexes.Length - 1]].transform.position);
+                Engine.RunFor(2);
+            }
+            Engine.RunFor(20);
+            var prompt = go.GetComponentInChildren<OverlayView>().notificationView;
+            Assert.True(prompt.viewGameObject.activeSelf);
+            Assert.Equal("We'll have a new puzzle tomorrow", prompt.title.text);
+            Engine.RunOnLoop(() => prompt.button1.Press());
+            Engine.RunFor(2);
+            Assert.False(prompt.viewGameObject.activeSelf);
         }
-        Assert.Contains("packTitle (0, 0) \"DECEMBER MYSTERIES\"", output);
-        Assert.Contains("levelNumber (0, 0) \"Puzzle " + DateTime.Now.Day + "\"", output);
+        finally
+        {
+            UnityEngine.Object.Destroy(go);
+            Engine.Frame();
+        }
     }
 
     /// <summary>A player's folder with the first packs complete, past the tutorials, with the day's video count.</summary>

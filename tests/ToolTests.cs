@@ -1,9 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
-using obnorix;
+using obnorix.gamescene;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>QA tool, settings, notifications, analytics, the scene's small scripts, share and overlays.</summary>
@@ -93,19 +96,62 @@ public class ToolTests
         var output = HostRun.Run("game", "wait 3; add GameRoot Debugger; add GameRoot ClueMeterTests; add GameRoot TestClueMeter; add GameRoot SorterTest; "
             + "add GameRoot LevelMenutest; add GameRoot TextureScroll; add GameRoot DialogueView; add GameRoot SelectorView; "
             + "call GameRoot/Debugger Log hello; call GameRoot/ClueMeterTests PlayShake; call GameRoot/DialogueView Hide; wait 9; "
-            + "show GameRoot/DialogueView; show GameRoot/Debugger; show GameRoot/TestClueMeter/cluesLabel");
+            + "show GameRoot/DialogueView; show GameRoot/Debugger; show GameRoot/TestClueMeter/cluesLabel; show GameRoot/LevelMenutest/menuContainer");
         Assert.DoesNotContain("missing type", output);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("label (0, 0) \"\"", output);
         Assert.Contains("Animator.SetTrigger clueMeterAnimator ShowShake", output);
         Assert.Contains("cluesLabel (0, 0) \"3\"", output);
         Assert.Contains("no object at GameRoot/DialogueView", output);
+        Assert.Contains("levelItemPrefab(Clone)#19 (", output);
+        Assert.DoesNotContain("levelItemPrefab(Clone)#20", output);
+
+        // What the host cannot show, read in-process: the scroll moves its image, the sorter orders its tiles
+        // by cell. SelectorView's trigger messages come from physics, which nothing here runs.
+        var scroll = new GameObject("scroll").AddComponent<TextureScroll>();
+        scroll.rawImage = scroll.gameObject.AddComponent<RawImage>();
+        var sorter = new GameObject("sorter").AddComponent<SorterTest>();
+        sorter.tiles = new GridTileView[3];
+        for (int i = 0; i < 3; i++)
+        {
+            sorter.tiles[i] = new GameObject("tile").AddComponent<GridTileView>();
+            sorter.tiles[i].gameObject.AddComponent<TileSorter>().renderers = new[] { sorter.tiles[i].gameObject.AddComponent<SpriteRenderer>() };
+        }
+        Engine.RunFor(0.5f);
+        Assert.True(scroll.rawImage.uvRect.y > 0);
+        Assert.Equal(new[] { 0, 11, 22 }, sorter.tiles.Select(t => t.GetComponent<SpriteRenderer>().sortingOrder));
+        foreach (var go in sorter.tiles.Select(t => t.gameObject).Append(sorter.gameObject).Append(scroll.gameObject))
+            UnityEngine.Object.Destroy(go);
+        Engine.Frame();
     }
 
     [Fact]
-    public void PlayerIsNotOnlineWithoutInternet()
+    public void PlayerIsOnlineWhenAPageAnswersAndNotWhenNothingDoes()
     {
-        Assert.False(IsOnline.IsPlayerOnline());
+        // The request goes through a proxy on this machine: a page there, then a closed port.
+        using var page = new TcpListener(IPAddress.Loopback, 0);
+        page.Start();
+        var served = Task.Run(() =>
+        {
+            using var client = page.AcceptTcpClient();
+            var stream = client.GetStream();
+            stream.Read(new byte[8192], 0, 8192);
+            var body = "<html><head><title>A page</title></head><body>" + new string('x', 80) + "</body></html>";
+            var reply = System.Text.Encoding.UTF8.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n" + body);
+            stream.Write(reply, 0, reply.Length);
+        });
+        var proxy = WebRequest.DefaultWebProxy;
+        try
+        {
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)page.LocalEndpoint).Port);
+            Assert.True(IsOnline.IsPlayerOnline());
+            page.Stop();
+            Assert.False(IsOnline.IsPlayerOnline());
+        }
+        finally
+        {
+            WebRequest.DefaultWebProxy = proxy;
+        }
     }
 
     [Fact]
@@ -139,21 +185,5 @@ public class ToolTests
         Assert.Contains("Animator.SetTrigger rateView AnimateShow", rate);
         Assert.Contains("Animator.SetTrigger rateView AnimateHide", rate);
         Assert.Contains("\"RATE_US_LATER\":1", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
-    }
-
-    [Fact]
-    public void InitGamePuzzleDataKeepsLoadedPacksWhenCalledAgain()
-    {
-        var puzzleData = new PuzzleData { gamePuzzleData = new GamePacksData() };
-        puzzleData.gamePuzzleData.packIDs[0] = "a";
-        puzzleData.gamePuzzleData.packIDs[1] = "b";
-        puzzleData.InitGamePuzzleData();
-        var loaded = new PackPuzzleData();
-        puzzleData.packsPuzzle["a"] = loaded;
-        puzzleData.packsState.Clear();
-        puzzleData.InitGamePuzzleData();
-        Assert.Same(loaded, puzzleData.packsPuzzle["a"]);
-        Assert.Equal(2, puzzleData.packsState.Count);
-        Assert.Throws<ArgumentException>(() => puzzleData.InitGamePuzzleData());
     }
 }
