@@ -168,6 +168,7 @@ namespace obnorix.gamescene {
 				} else {
 					puzzleData.packsState[packId] = state;
 				}
+				SaveLevelHashes();
 		}
 
 		private void RemoveSecretWord() {
@@ -232,8 +233,9 @@ namespace obnorix.gamescene {
 
 					}
 					// Unfinished levels whose puzzle version or letter count changed are reset, so
-					// saved progress never points at changed data.
-					if(levelHash != currentLevelHash || numLetters != packStateData.levels[i].lettersRevealed.Count) {						
+					// saved progress never points at changed data; an empty letter list is one no
+					// clue has filled yet.
+					if(levelHash != currentLevelHash || (packStateData.levels[i].lettersRevealed.Count > 0 && numLetters != packStateData.levels[i].lettersRevealed.Count)) {						
 						puzzleData.ResetLevel(selectedIndex, i);		
 					}
 				}

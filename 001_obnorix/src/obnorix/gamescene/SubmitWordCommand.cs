@@ -246,6 +246,7 @@ namespace obnorix.gamescene
 
             puzzleData.level.wordsFound.Add(word);
             puzzleData.AddClueForWord(word);
+            puzzleData.PackIsDirty(puzzleData.packNumber);
 
             ResetSelectedTiles(targetWord, true);
 
