@@ -31,8 +31,8 @@ namespace obnorix.gamescene
             int detectiveType = (int)puzzleData.pack.detectiveType;
 
             // Flushed at once so the last level survives the app being closed before the next
-            // save.
-            UserData.SetInt(UserData.LAST_LEVEL, puzzleData.levelNumber);
+            // save. It holds the count of levels done, as LoadSelectedPackCommand reads it.
+            UserData.SetInt(UserData.LAST_LEVEL, puzzleData.levelNumber + 1);
             UserData.Flush();
 
             puzzleData.EndLevel();
