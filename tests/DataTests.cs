@@ -121,4 +121,26 @@ public class DataTests
         Object.Destroy(second.gameObject);
         Engine.Frame();
     }
+
+    /// <summary>A new player's training pack, through the host: "bit" (it earns a clue) in the unfinished
+    /// puzzle 2 outlasts a restart, and so does puzzle 2 solved as the game closes mid level end.</summary>
+    [Fact]
+    public void UnfinishedLevelAndOneSolvedAsTheGameClosesKeepTheirProgress()
+    {
+        const string Tap = "touch down 3 3; touch up 3 3; wait 1; ";
+        const string Taps = Tap + Tap + Tap + "wait 2; " + Tap + Tap;
+        const string Pack = "GameRoot/PackMenuView/menuContainer/menuItemPrefab(Clone)";
+        const string Puzzle2 = "GameRoot/LevelMenuView/menuContainer/levelItemPrefab(Clone)#1";
+        const string LevelMenu = "wait 15; tap GameRoot/GameView/mainMenuView/playButton; wait 3; call " + Pack + " SelectPack; wait 3; show " + Puzzle2 + "; ";
+        var folder = HostRun.NewFolder();
+        HostRun.Run("game", "wait 15; tap GameRoot/GameView/mainMenuView/playButton; wait 5; " + Taps + "drag 0 0 1 1 0 1; wait 15; " + Taps + "drag -1 -1 0 0 1 0; wait 3", folder);
+        var unfinished = HostRun.Run("game", LevelMenu + "tap " + Puzzle2 + "/itemButton; wait 6; " + Taps + "drag 1 -1 0 -1 1 0; wait 1", folder);
+        Assert.Contains("numCluesLabel (0, 0) \"1\"", unfinished);
+        Assert.Contains("word=cat", unfinished);
+        Assert.DoesNotContain("puzzle_id=training-3", unfinished);
+        var solved = HostRun.Run("game", LevelMenu, folder);
+        Assert.Contains("wordsFoundLabel (0, 0) \"2 words found\"", solved);
+        Assert.Contains("completeIcon", solved);
+        Assert.Contains("progressLabel (0, 0) \"2/7\"", HostRun.Run("game", "wait 15; tap GameRoot/GameView/mainMenuView/playButton; wait 3; show " + Pack + "/progressLabel", folder));
+    }
 }
