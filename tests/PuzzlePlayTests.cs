@@ -105,15 +105,18 @@ public class PuzzlePlayTests
             "0 0 -1 0 -1 -1", "0 0 -1 0 -1 -1 0 -1", "0 0 1 1 1 0 1 -1", "0 0 1 0 1 -1", "0 -1 -1 0 -1 1", "0 -1 1 0 0 1",
             "1 1 1 0 1 -1", "1 -1 1 0 0 1", "1 -1 1 0 0 -1" };
         var folder = HostRun.NewFolder();
-        HostRun.Run("game", Play + Taps + "drag 0 0 1 1 0 1; wait 15", folder);
+        HostRun.Run("game", Play + Taps + "drag 0 0 1 1 0 1; wait 14; " + Taps + "drag 1 -1 0 -1 1 0; wait 15", folder);
+        // Every secret word to the hunt's end, then a second visit (its tutorial saved as done) on puzzle 2: "rise".
         var run = HostRun.Run("game", PackMenu + "call " + Items + " SelectPack; wait 3; tap " + Levels + "/itemButton; wait 6; show GameRoot/TutorialView; show GameRoot/ClueGridView; " +
-            string.Concat(words.Select(d => Taps + "drag " + d + "; wait 2; ")), folder);
+            string.Concat(words.Select(d => Taps + "drag " + d + "; wait 2; ")) + "wait 5; show " + Levels + "; tap " + Levels + "#1/itemButton; wait 6; drag -1 1 0 0 1 1 0 1; wait 2", folder);
         Assert.Contains("Welcome to\nWord Hunt Mode", run);
         var secret = Regex.Match(run, "SECRET WORD: (\\w+)").Groups[1].Value;
         Assert.Equal(secret.Length, Regex.Matches(After(run, "show GameRoot/ClueGridView"), "label \\(.*\"_\"").Count);
         var found = After(run, "drag").IndexOf("word=" + secret + ",");
         Assert.True(found > 0);
         Assert.Contains("SECRET WORD: ", After(run, "drag").Substring(found));
+        Assert.Contains("wordsFoundLabel (0, 0) \"All 16 words found\"", run);
+        Assert.Contains("word=rise", After(run, "tap " + Levels + "#1"));
     }
 
     [Fact]

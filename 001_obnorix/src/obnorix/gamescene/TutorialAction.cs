@@ -68,7 +68,17 @@ namespace obnorix.gamescene
 			if(levelNumber != this.levelNumber && anyLevel == false) {
 				return false;
 			}
+			if(AlreadyDone()) {
+				return false;
+			}
 			return true;
+		}
+
+		/// <summary>
+		/// Tutorials already marked done are skipped unless listed as repeatable.
+		/// </summary>
+		bool AlreadyDone() {
+			return tutorial_id != null && TutorialView.repeatableUntracked.IndexOf(tutorial_id) == -1 && UserData.GetValue(tutorial_id);
 		}
 
 		public void Reset() {
@@ -109,7 +119,7 @@ namespace obnorix.gamescene
 				}
 
 				// Tutorials already marked done are skipped unless listed as repeatable.
-				if(tutorial_id != null && TutorialView.repeatableUntracked.IndexOf(tutorial_id) == -1 && UserData.GetValue(tutorial_id)) {
+				if(AlreadyDone()) {
 					return;
 				}
 				if(actionIndex != 0) {
