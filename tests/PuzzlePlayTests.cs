@@ -120,6 +120,16 @@ public class PuzzlePlayTests
     }
 
     [Fact]
+    public void BackFromALevelMenuOpenedFromTheLibrary()
+    {
+        var folder = HostRun.NewFolder();
+        HostRun.Run("game", Play + Taps + "drag 0 0 1 1 0 1; wait 15", folder);
+        var run = HostRun.Run("game", PackMenu + "call " + Items + " SelectPack; wait 3; tap GameRoot/LevelMenuView/backButton; wait 3; " +
+            "tap GameRoot/PackMenuView/backButton; wait 3", folder);
+        Assert.Contains("menuAnimator Show", After(run, "tap GameRoot/PackMenuView/backButton"));
+    }
+
+    [Fact]
     public void SoundsFollowTheGameAndStopWhenMuted()
     {
         var sounds = HostRun.Run("game", Play + Taps + "drag 0 0 1 1 0 1; wait 3");

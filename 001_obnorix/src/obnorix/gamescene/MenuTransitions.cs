@@ -5,7 +5,8 @@ namespace obnorix.gamescene
 {
     /// <summary>
     /// Slides the pack and level menus on and off screen sideways. TRANSITIONING is true while a
-    /// slide runs, so back presses wait for it.
+    /// slide runs, so back presses wait for it; a menu's slide into view ends the block its
+    /// mediator set for it.
     /// </summary>
     public class MenuTransitions : MonoBehaviour
     {
@@ -40,6 +41,10 @@ namespace obnorix.gamescene
             }
             SetX(toX);
             TRANSITIONING = false;
+            if (toX == 0)
+            {
+                GameData.GAME_BLOCKED = false;
+            }
         }
 
         private void SetX(float x)
