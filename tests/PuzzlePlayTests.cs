@@ -132,7 +132,9 @@ public class PuzzlePlayTests
     [Fact]
     public void SoundsFollowTheGameAndStopWhenMuted()
     {
-        var sounds = HostRun.Run("game", Play + Taps + "drag 0 0 1 1 0 1; wait 3");
+        var sounds = HostRun.Run("game", Play + Taps + "drag 0 0 -1 0 -1 -1; wait 2; drag 0 0 1 1 0 1; wait 3");
+        var extra = After(sounds, "drag 0 0 -1 0 -1 -1");
+        Assert.Contains("AudioSource.Play genericWordFoundSounds", extra.Substring(0, extra.IndexOf("> wait")));
         Assert.Contains("AudioSource.Play tutorialBubbleSound", sounds);
         Assert.Contains("AudioSource.Play genericTileSelectSounds[0]", sounds);
         Assert.Contains("AudioSource.Play puzzleSolved[0]", sounds);

@@ -138,6 +138,9 @@ namespace obnorix.gamescene {
 		}
 		
 		public void PlayWordFound() {
+			if(!GameData.MUTE_SFX && genericWordFoundSounds.Length > 0) {
+				source.PlayOneShot(genericWordFoundSounds[UnityEngine.Random.Range(0, genericWordFoundSounds.Length)]);
+			}
 		}
 
 		public void PlayNotAWord() {
