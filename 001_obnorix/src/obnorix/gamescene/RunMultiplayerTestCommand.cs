@@ -7,8 +7,7 @@ namespace obnorix.gamescene
 
     /// <summary>
     /// Runs the server test harness, TestServerData, from the context view: it creates a game and
-    /// loads the history, or with a game id as event data loads that game. The harness only prints
-    /// what the server answers.
+    /// loads the history. The harness only prints what the server answers.
     /// </summary>
     public class RunMultiplayerTestCommand : EventCommand
     {
@@ -23,7 +22,7 @@ namespace obnorix.gamescene
                 test = contextView.AddComponent<TestServerData>();
             }
 
-            // A loaded game is written to the harness's Text, so it needs one.
+            // The harness's callbacks write a game to its Text, so it needs one.
             if (test.debug == null)
             {
                 GameObject debug = new GameObject("debug");
@@ -31,16 +30,8 @@ namespace obnorix.gamescene
                 test.debug = debug.AddComponent<Text>();
             }
 
-            string gameId = evt.data as string;
-            if (string.IsNullOrEmpty(gameId))
-            {
-                test.MakeRequest();
-                test.LoadHistory(null, null);
-            }
-            else
-            {
-                test.LoadGame(gameId, null, null);
-            }
+            test.MakeRequest();
+            test.LoadHistory(null, null);
         }
     }
 }
