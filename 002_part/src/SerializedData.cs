@@ -291,7 +291,13 @@ public enum DetectiveType
 {
 	[ProtoEnum(Name = "Default", Value = 0)]
 	DEFAULT = 0,
-	Standard = DEFAULT, DIGITAL = DEFAULT, GENTLEMAN = POIROT, OLD_WOMEN = MARPLE, WFC = TOMMY, WFH = TUPPENCE, Adventure = RACE,
+	Standard = DEFAULT,
+	DIGITAL = DEFAULT,
+	GENTLEMAN = POIROT,
+	OLD_WOMEN = MARPLE,
+	WFC = TOMMY,
+	WFH = TUPPENCE,
+	Adventure = RACE,
 	[ProtoEnum(Name = "Poirot", Value = 1)]
 	POIROT = 1,
 	[ProtoEnum(Name = "Marple", Value = 2)]

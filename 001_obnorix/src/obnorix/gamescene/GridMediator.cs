@@ -229,8 +229,9 @@ namespace obnorix.gamescene
 
         /// <summary>
         /// Every way into a level (next level, first puzzle, level menu, challenge) brings the grid
-        /// in here, so this tells the views a level is in play. Once the tiles are in, the clue grid and meter follow and the level's first detective is
-        /// shown; multiplayer shows its detective when the round timer starts instead.
+        /// in here, so this tells the views a level is in play. Once the tiles are in, the clue
+        /// grid and meter follow and the level's first detective is shown; multiplayer shows its
+        /// detective when the round timer starts instead.
         /// </summary>
         private void HandleAnimateGridIn()
         {

@@ -16,14 +16,45 @@ namespace obnorix.gamescene
         public float offset = 1080f;
         public float duration = 0.3f;
 
-        public void AnimateShowPackFromMainMenu() { Slide(offset, 0); }
-        public void AnimateHidePackToMainMenu() { Slide(0, offset); }
-        public void AnimateHidePackToLevelMenu() { Slide(0, -offset); }
-        public void AnimateShowPackFromLevelMenu() { Slide(-offset, 0); }
-        public void AnimateShowLevelMenuFromPackMenu() { Slide(offset, 0); }
-        public void AnimateHideLevelMenuToPackMenu() { Slide(0, offset); }
-        public void AnimateHideLevelMenuToGame() { Slide(0, -offset); }
-        public void AnimateShowLevelMenuFromGame() { Slide(-offset, 0); }
+        public void AnimateShowPackFromMainMenu()
+        {
+            Slide(offset, 0);
+        }
+
+        public void AnimateHidePackToMainMenu()
+        {
+            Slide(0, offset);
+        }
+
+        public void AnimateHidePackToLevelMenu()
+        {
+            Slide(0, -offset);
+        }
+
+        public void AnimateShowPackFromLevelMenu()
+        {
+            Slide(-offset, 0);
+        }
+
+        public void AnimateShowLevelMenuFromPackMenu()
+        {
+            Slide(offset, 0);
+        }
+
+        public void AnimateHideLevelMenuToPackMenu()
+        {
+            Slide(0, offset);
+        }
+
+        public void AnimateHideLevelMenuToGame()
+        {
+            Slide(0, -offset);
+        }
+
+        public void AnimateShowLevelMenuFromGame()
+        {
+            Slide(-offset, 0);
+        }
 
         private void Slide(float fromX, float toX)
         {
