@@ -5,7 +5,8 @@ namespace obnorix.gamescene
 {
     /// <summary>
     /// Slides the pack and level menus on and off screen sideways. TRANSITIONING is true while a
-    /// slide runs, so back presses wait for it.
+    /// slide runs, so back presses wait for it; a menu's slide into view ends the block its
+    /// mediator set for it.
     /// </summary>
     public class MenuTransitions : MonoBehaviour
     {
@@ -15,14 +16,45 @@ namespace obnorix.gamescene
         public float offset = 1080f;
         public float duration = 0.3f;
 
-        public void AnimateShowPackFromMainMenu() { Slide(offset, 0); }
-        public void AnimateHidePackToMainMenu() { Slide(0, offset); }
-        public void AnimateHidePackToLevelMenu() { Slide(0, -offset); }
-        public void AnimateShowPackFromLevelMenu() { Slide(-offset, 0); }
-        public void AnimateShowLevelMenuFromPackMenu() { Slide(offset, 0); }
-        public void AnimateHideLevelMenuToPackMenu() { Slide(0, offset); }
-        public void AnimateHideLevelMenuToGame() { Slide(0, -offset); }
-        public void AnimateShowLevelMenuFromGame() { Slide(-offset, 0); }
+        public void AnimateShowPackFromMainMenu()
+        {
+            Slide(offset, 0);
+        }
+
+        public void AnimateHidePackToMainMenu()
+        {
+            Slide(0, offset);
+        }
+
+        public void AnimateHidePackToLevelMenu()
+        {
+            Slide(0, -offset);
+        }
+
+        public void AnimateShowPackFromLevelMenu()
+        {
+            Slide(-offset, 0);
+        }
+
+        public void AnimateShowLevelMenuFromPackMenu()
+        {
+            Slide(offset, 0);
+        }
+
+        public void AnimateHideLevelMenuToPackMenu()
+        {
+            Slide(0, offset);
+        }
+
+        public void AnimateHideLevelMenuToGame()
+        {
+            Slide(0, -offset);
+        }
+
+        public void AnimateShowLevelMenuFromGame()
+        {
+            Slide(-offset, 0);
+        }
 
         private void Slide(float fromX, float toX)
         {
@@ -40,6 +72,10 @@ namespace obnorix.gamescene
             }
             SetX(toX);
             TRANSITIONING = false;
+            if (toX == 0)
+            {
+                GameData.GAME_BLOCKED = false;
+            }
         }
 
         private void SetX(float x)
