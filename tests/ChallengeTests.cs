@@ -63,10 +63,15 @@ public class ChallengeTests : IClassFixture<ShopTests.Server>
     public void ErrorsAnswerForAnUnknownLinkPromptsAndClearsTheChallenge()
     {
         var run = HostRun.Run("game", Menu + "call GameRoot/MultiplayerManager GetMultiplayerData https://playwf.example/c/nosuchgame; wait 3; "
-            + "show GameRoot/OverlayView/warnView/message; show " + Mp + "loadedGameScreen/actionButton", null, server.Url);
+            + "show GameRoot/OverlayView/warnView/message; show " + Mp + "loadedGameScreen/actionButton; tap GameRoot/OverlayView/warnView/button; wait 3; "
+            + "show GameRoot/MultiplayerManager", null, server.Url);
         Assert.DoesNotContain("gs_challenge_acceptor_start", run);
         Assert.Contains("message (0, 0) \"Please check your internet connection and try again\"", run);
-        Assert.Contains("loadedGameScreen/actionButton\n> quit", run);
+        Assert.Contains("loadedGameScreen/actionButton\n> tap", run);
+        // OK ends the challenge: its loading screen and the loaded-challenge screen are gone.
+        var after = run.Substring(run.IndexOf("> tap"));
+        Assert.DoesNotContain("viewGameObject", after);
+        Assert.DoesNotContain("preloaderContainer", after);
     }
 
     [Fact]

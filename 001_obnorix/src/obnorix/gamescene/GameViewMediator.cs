@@ -123,6 +123,7 @@ namespace obnorix.gamescene
             {
                 puzzleData.multiplayerChallenge = null;
                 HandleShowPlay();
+                dispatcher.Dispatch(GameEvents.QUIT_CHALLENGE);
             };
             dispatcher.Dispatch(OverlayEvents.SHOW_ALERT, promptVO);
         }
