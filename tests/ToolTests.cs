@@ -80,6 +80,15 @@ public class ToolTests
     }
 
     [Fact]
+    public void BonusCluesFromANotificationOnTheMainMenuWaitForTheNextLevel()
+    {
+        var output = HostRun.Run("game", "wait 3; call GameRoot/NotificationManager HandleNotification NOTIFICATION_1_DAYS; "
+            + $"tap {Menu}/playButton; wait 5; show GameRoot/ClueMeterView/cluesLabel");
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("cluesLabel (0, 0) \"3\"", output);
+    }
+
+    [Fact]
     public void TrackedEventsPrintWithTheirParameters()
     {
         var output = HostRun.Run("game", $"wait 3; tap {Menu}/settingsButton; wait 1; tap {Menu}/playButton; wait 3");

@@ -54,9 +54,9 @@ namespace obnorix.gamescene {
 
 		private void HandleBonusClues()
   		{
-	    	// Bonus hints wait until the game and its puzzle data are loaded; the flag stays set
-	    	// so a later call can still grant them.
-	    	if (view == null || puzzleData == null || puzzleData.gamePuzzleData == null || !GameData.GAME_LOADED) return;
+	    	// Bonus hints wait until the game is loaded and a level is open (the meter shows); the
+	    	// flag stays set so LoadLevelCommand grants them at the next level load.
+	    	if (view == null || puzzleData == null || puzzleData.gamePuzzleData == null || !GameData.GAME_LOADED || !view.viewGameObject.activeSelf) return;
             
 			if (GameData.HAS_NOTIFICATION_CLUES)
 			{
