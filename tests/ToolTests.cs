@@ -49,12 +49,12 @@ public class ToolTests
         using var server = new TcpListener(IPAddress.Loopback, 0);
         server.Start();
         var body = Task.Run(() => Capture(server));
-        var output = HostRun.Run("game", "call GameRoot/NotificationManager HandleNotification NOTIFICATION_3_DAYS; wait 3; "
+        var output = HostRun.Run("game", "call GameRoot/NotificationManager HandleNotification NOTIFICATION_WEEKLY; wait 3; "
             + $"tap {Menu}/challengeButton; wait 2; tap GameRoot/MultiplayerManager/createGameScreen/actionButton; wait 3; "
             + $"tap {Menu}/playButton; wait 5; show GameRoot/ClueMeterView/cluesLabel",
             server: "http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port + "/");
         Assert.Contains("SetNotification(0, 86400000, Get your bonus clues", output);
-        Assert.Contains("gs_local_notification {local_notification=NOTIFICATION_3_DAYS}", output);
+        Assert.Contains("gs_local_notification {local_notification=NOTIFICATION_WEEKLY}", output);
         Assert.Contains("cluesLabel (0, 0) \"3\"", output);
         var token = output.Substring(output.IndexOf("TokenReceived ") + 14).Split('\n')[0].Trim();
         Assert.True(body.Wait(5000));

@@ -71,8 +71,8 @@ namespace obnorix.gamescene
         public void HandleNotification(string action)
         {
             if (action != null) {
-                // Only the day-based actions grant clues. WEEKLY and the others are ignored here.
-                if (action == ACTION_GET_CLUE_1_DAYS || action == ACTION_GET_CLUE_3_DAYS || action == ACTION_GET_CLUE_7_DAYS || action == ACTION_GET_CLUE_30_DAYS) {
+                // The day-based and weekly actions grant clues; the others are ignored here.
+                if (action == ACTION_GET_CLUE_1_DAYS || action == ACTION_GET_CLUE_3_DAYS || action == ACTION_GET_CLUE_7_DAYS || action == ACTION_GET_CLUE_30_DAYS || action == ACTION_GET_CLUE_WEEKLY) {
                     GameData.HAS_NOTIFICATION_CLUES = true;
                     GameData.NOTIFICATION_ACTION = action;
                     // If the game isn't loaded yet, the flag set above is left in place to be read
