@@ -18,12 +18,14 @@ public class ToolTests
     {
         var folder = HostRun.NewFolder();
         var saved = HostRun.Run("qatool", $"wait 3; call {QA} IncreasePack; call {QA} EditLevels; tap {Rows}#1/levelComplete; call {Rows}#1 CompleteLevel; "
-            + $"call {Rows}/levelClues set_value 0.5; call {QA} SaveData; wait 1", folder);
+            + $"call {Rows}/levelClues set_value 0.5; call {QA} SaveData; wait 1; tap {Rows}#2/levelComplete; call {Rows}#2 CompleteLevel; "
+            + $"call {QA} SaveData; wait 1", folder);
         Assert.DoesNotContain("Exception", saved);
         Assert.True(new FileInfo(Path.Combine(folder, "pack_state_manor.bytes")).Length > 0);
         var game = HostRun.Run("game", $"wait 3; tap {Menu}/playButton; wait 3; show GameRoot/PackMenuView", folder);
         Assert.Contains("progressLabel (0, 0) \"7/7\"", game);
-        Assert.Contains("progressLabel (0, 0) \"1/3\"", game);
+        // The second save of the same pack counts too.
+        Assert.Contains("progressLabel (0, 0) \"3/3\"", game);
         var cleared = HostRun.Run("qatool", $"wait 3; call {QA} ClearData; wait 1; call {QA} Play; show {QA}; tap {Menu}/playButton; wait 3", folder);
         Assert.DoesNotContain("Exception", cleared);
         Assert.DoesNotContain("container (0, 0)", cleared);

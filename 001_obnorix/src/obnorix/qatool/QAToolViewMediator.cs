@@ -66,10 +66,12 @@ namespace obnorix.qatool
 			// editedPack indexes packIDs, so it must be within range.
 			string packID = puzzleData.gamePuzzleData.packIDs[data.editedPack];
 
-			// The update is sent only after the pack is loaded from streaming assets; for a pack
-			// already loaded nothing is dispatched.
+			// A pack not loaded yet is loaded from streaming assets first and the update is sent
+			// after it; for a pack already loaded it is sent at once.
 			if(puzzleData.packsPuzzle.ContainsKey(packID) == false || puzzleData.packsPuzzle[packID] == null || puzzleData.packsPuzzle[packID].levels == null || puzzleData.packsPuzzle[packID].levels.Count == 0) {
 				base.StartCoroutine(LoadLocalData());
+			} else {
+				SendData();
 			}
 				
 		}
@@ -97,6 +99,10 @@ namespace obnorix.qatool
 
 			string packID = puzzleData.gamePuzzleData.packIDs[data.editedPack];
 			puzzleData.packsPuzzle[packID] = ProtoLoader.deserializeProtoObject<PackPuzzleData>(loadedData);
+			SendData();
+		}
+
+		void SendData() {
 			for(int i = 0;i < view.items.Count;i++) {
 				DataManagerItem item = view.items[i];
 				// A ticked complete box forces progress to 1.0, otherwise the slider value is
