@@ -1,4 +1,4 @@
-// The host's commands: wait, tap, call, touch, drag, add, show.
+// The host's commands: wait, tap, call, touch, drag, key, add, show.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -36,6 +36,10 @@ namespace Host
                     for (int i = 3; i < w.Length; i += 2)
                         Touch(TouchPhase.Moved, Number(w[i]), Number(w[i + 1]));
                     Touch(TouchPhase.Ended, Number(w[w.Length - 2]), Number(w[w.Length - 1]));
+                    break;
+                case "key":
+                    Input.PressKey(Enum.Parse<KeyCode>(w[1], true));
+                    Engine.Frame();
                     break;
                 case "add":
                     if (Find(w[1]) is GameObject parent)

@@ -98,6 +98,18 @@ public class PuzzlePlayTests
     }
 
     [Fact]
+    public void ThePhonesBackKeyLeavesTheLibraryAndTheChallengeScreen()
+    {
+        var folder = HostRun.NewFolder();
+        HostRun.Run("qatool", "wait 3; call GameRoot/QATool/QAToolView SaveData; wait 1", folder);
+        var run = HostRun.Run("game", PackMenu + "key escape; wait 3; tap GameRoot/GameView/mainMenuView/challengeButton; wait 2; key escape; wait 2; "
+            + "show GameRoot/MultiplayerManager/createGameScreen", folder);
+        var library = After(run, "key escape");
+        Assert.Contains("menuAnimator Show", library.Substring(0, library.IndexOf("> tap")));
+        Assert.DoesNotContain("viewGameObject", After(run, "show GameRoot/MultiplayerManager/createGameScreen"));
+    }
+
+    [Fact]
     public void WordHuntOnACompletedLevel()
     {
         // The words of the first puzzle's grid besides its target: the secret words come from them.

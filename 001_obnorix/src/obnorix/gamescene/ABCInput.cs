@@ -5,7 +5,7 @@ namespace obnorix.gamescene
     /// <summary>
     /// Reads the primary mouse button or touch each frame and passes it, in screen coordinates,
     /// to the InputHandler on the same object: down, every change of position while held (and
-    /// the last one on release), then up.
+    /// the last one on release), then up; and the phone's back key (Unity's KeyCode.Escape).
     /// </summary>
     public class ABCInput : MonoBehaviour
     {
@@ -22,6 +22,11 @@ namespace obnorix.gamescene
                 {
                     return;
                 }
+            }
+
+            if (Input.GetKeyDown(KeyCode.Escape))
+            {
+                handler.HandleOSBackButton();
             }
 
             Vector2 position = (Vector2)Input.mousePosition;

@@ -535,6 +535,7 @@ namespace obnorix.gamescene
         {
             if (GameData.GAME_LOADED)
             {
+                dispatcher.Dispatch(InputEvents.HANDLE_OS_BACK);
             }
         }
 
