@@ -56,6 +56,8 @@ public class ToolTests
             + $"tap {Menu}/playButton; wait 5; show GameRoot/ClueMeterView/cluesLabel",
             server: "http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port + "/");
         Assert.Contains("SetNotification(0, 86400000, Get your bonus clues", output);
+        // The December reminder is set on December 1-24 only, for 07:30 the next day.
+        Assert.Equal(DateTime.Now.Month == 12 && DateTime.Now.Day < 25, output.Contains("SetNotification(5, ") && output.Contains("New Xmas puzzle, Play it now!"));
         Assert.Contains("gs_local_notification {local_notification=NOTIFICATION_WEEKLY}", output);
         Assert.Contains("cluesLabel (0, 0) \"3\"", output);
         var token = output.Substring(output.IndexOf("TokenReceived ") + 14).Split('\n')[0].Trim();

@@ -61,6 +61,8 @@ namespace obnorix.gamescene
             // The repeating reminder first fires after 18 days and then every 7 days.
             SendRepeatingNotification(Notifications.WEEKLY, (long)System.TimeSpan.FromDays(18).TotalMilliseconds, (long)System.TimeSpan.FromDays(7).TotalMilliseconds, 
                 "Get your bonus clues" ,"Play now for 3 extra clues", ACTION_GET_CLUE_WEEKLY, new Color32(36, 102, 217, 255)); //Weekly
+
+            CreateXmasNotifications();
         }
 
         public void HandleDebugNotification(string log)
