@@ -122,14 +122,17 @@ public class ToolTests
     }
 
     [Fact]
-    public void ShareFromTheMainMenuPrintsItsTextAndLink()
+    public void ShareFromTheMainMenuAndTheSettingsPrintsItsTextAndLink()
     {
-        var output = HostRun.Run("game", $"wait 3; tap {Menu}/shareButton; wait 1");
-        // In December the daily puzzle button takes the share button's place.
+        const string shared = "Sharing.ShareString \"I'm playing Wordface. You should try it! \" http://playgame.example";
+        var output = HostRun.Run("game", $"wait 3; tap {Menu}/shareButton; wait 1; tap {Menu}/settingsButton; wait 1; tap GameRoot/SettingsView/shareArrow; wait 1");
+        var menu = output.Substring(0, output.IndexOf("> tap " + Menu + "/settingsButton"));
+        // In December the daily puzzle button takes the share button's place; the settings' share stays.
         if (DateTime.Now.Month == 12)
-            Assert.Contains("not active: " + Menu + "/shareButton", output);
+            Assert.Contains("not active: " + Menu + "/shareButton", menu);
         else
-            Assert.Contains("Sharing.ShareString \"I'm playing Wordface. You should try it! \" http://playgame.example", output);
+            Assert.Contains(shared, menu);
+        Assert.Contains(shared, output.Substring(output.IndexOf("> tap GameRoot/SettingsView/shareArrow")));
     }
 
     [Fact]

@@ -39,6 +39,7 @@ namespace obnorix.gamescene
 			view.backButton.sigPressed.AddListener(HandleGoBack);
 			view.rateGame.sigPressed.AddListener(HandleRateGame);
 			view.restorePurchase.sigPressed.AddListener(HandleRestorePurchase);
+			view.shareArrow.sigPressed.AddListener(HandleShareGame);
 			// The panel starts hidden. HandleShowSettings turns it on again.
 			view.viewGameObject.SetActive(false);
 			view.init();
@@ -107,6 +108,11 @@ namespace obnorix.gamescene
 		}
 
 		
+		void HandleShareGame()
+		{
+			Sharing.ShareString("I'm playing Wordface. You should try it! ", "http://playgame.example", "I'm playing Wordface", "Send to your friends", "Send to your friends");
+		}
+
 		void HandleRateGame()
 		{
 			Animator anim = view.GetComponent<Animator> () as Animator;
@@ -189,6 +195,7 @@ namespace obnorix.gamescene
 			view.backButton.sigPressed.RemoveListener(HandleGoBack);
 			view.rateGame.sigPressed.RemoveListener(HandleRateGame);
 			view.restorePurchase.sigPressed.RemoveListener(HandleRestorePurchase);
+			view.shareArrow.sigPressed.RemoveListener(HandleShareGame);
 		}
 	}
 }
