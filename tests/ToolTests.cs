@@ -21,12 +21,14 @@ public class ToolTests
     {
         var folder = HostRun.NewFolder();
         var saved = HostRun.Run("qatool", $"wait 3; call {QA} IncreasePack; call {QA} EditLevels; tap {Rows}#1/levelComplete; call {Rows}#1 CompleteLevel; "
-            + $"call {Rows}/levelClues set_value 0.5; call {QA} SaveData; wait 1", folder);
+            + $"call {Rows}/levelClues set_value 0.5; call {QA} SaveData; wait 1; tap {Rows}#2/levelComplete; call {Rows}#2 CompleteLevel; "
+            + $"call {QA} SaveData; wait 1", folder);
         Assert.DoesNotContain("Exception", saved);
         Assert.True(new FileInfo(Path.Combine(folder, "pack_state_manor.bytes")).Length > 0);
         var game = HostRun.Run("game", $"wait 3; tap {Menu}/playButton; wait 3; show GameRoot/PackMenuView", folder);
         Assert.Contains("progressLabel (0, 0) \"7/7\"", game);
-        Assert.Contains("progressLabel (0, 0) \"1/3\"", game);
+        // The second save of the same pack counts too.
+        Assert.Contains("progressLabel (0, 0) \"3/3\"", game);
         var cleared = HostRun.Run("qatool", $"wait 3; call {QA} ClearData; wait 1; call {QA} Play; show {QA}; tap {Menu}/playButton; wait 3", folder);
         Assert.DoesNotContain("Exception", cleared);
         Assert.DoesNotContain("container (0, 0)", cleared);
@@ -52,12 +54,14 @@ public class ToolTests
         using var server = new TcpListener(IPAddress.Loopback, 0);
         server.Start();
         var body = Task.Run(() => Capture(server));
-        var output = HostRun.Run("game", "call GameRoot/NotificationManager HandleNotification NOTIFICATION_3_DAYS; wait 3; "
+        var output = HostRun.Run("game", "call GameRoot/NotificationManager HandleNotification NOTIFICATION_WEEKLY; wait 3; "
             + $"tap {Menu}/challengeButton; wait 2; tap GameRoot/MultiplayerManager/createGameScreen/actionButton; wait 3; "
             + $"tap {Menu}/playButton; wait 5; show GameRoot/ClueMeterView/cluesLabel",
             server: "http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port + "/");
         Assert.Contains("SetNotification(0, 86400000, Get your bonus clues", output);
-        Assert.Contains("gs_local_notification {local_notification=NOTIFICATION_3_DAYS}", output);
+        // The December reminder is set on December 1-24 only, for 07:30 the next day.
+        Assert.Equal(DateTime.Now.Month == 12 && DateTime.Now.Day < 25, output.Contains("SetNotification(5, ") && output.Contains("New Xmas puzzle, Play it now!"));
+        Assert.Contains("gs_local_notification {local_notification=NOTIFICATION_WEEKLY}", output);
         Assert.Contains("cluesLabel (0, 0) \"3\"", output);
         var token = output.Substring(output.IndexOf("TokenReceived ") + 14).Split('\n')[0].Trim();
         Assert.True(body.Wait(5000));
@@ -80,6 +84,15 @@ public class ToolTests
             if (text.StartsWith("POST"))
                 return text;
         }
+    }
+
+    [Fact]
+    public void BonusCluesFromANotificationOnTheMainMenuWaitForTheNextLevel()
+    {
+        var output = HostRun.Run("game", "wait 3; call GameRoot/NotificationManager HandleNotification NOTIFICATION_1_DAYS; "
+            + $"tap {Menu}/playButton; wait 5; show GameRoot/ClueMeterView/cluesLabel");
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("cluesLabel (0, 0) \"3\"", output);
     }
 
     [Fact]
@@ -155,14 +168,17 @@ public class ToolTests
     }
 
     [Fact]
-    public void ShareFromTheMainMenuPrintsItsTextAndLink()
+    public void ShareFromTheMainMenuAndTheSettingsPrintsItsTextAndLink()
     {
-        var output = HostRun.Run("game", $"wait 3; tap {Menu}/shareButton; wait 1");
-        // In December the daily puzzle button takes the share button's place.
+        const string shared = "Sharing.ShareString \"I'm playing Wordface. You should try it! \" http://playgame.example";
+        var output = HostRun.Run("game", $"wait 3; tap {Menu}/shareButton; wait 1; tap {Menu}/settingsButton; wait 1; tap GameRoot/SettingsView/shareArrow; wait 1");
+        var menu = output.Substring(0, output.IndexOf("> tap " + Menu + "/settingsButton"));
+        // In December the daily puzzle button takes the share button's place; the settings' share stays.
         if (DateTime.Now.Month == 12)
-            Assert.Contains("not active: " + Menu + "/shareButton", output);
+            Assert.Contains("not active: " + Menu + "/shareButton", menu);
         else
-            Assert.Contains("Sharing.ShareString \"I'm playing Wordface. You should try it! \" http://playgame.example", output);
+            Assert.Contains(shared, menu);
+        Assert.Contains(shared, output.Substring(output.IndexOf("> tap GameRoot/SettingsView/shareArrow")));
     }
 
     [Fact]

@@ -123,6 +123,7 @@ namespace obnorix.gamescene
             {
                 puzzleData.multiplayerChallenge = null;
                 HandleShowPlay();
+                dispatcher.Dispatch(GameEvents.QUIT_CHALLENGE);
             };
             dispatcher.Dispatch(OverlayEvents.SHOW_ALERT, promptVO);
         }
@@ -534,6 +535,7 @@ namespace obnorix.gamescene
         {
             if (GameData.GAME_LOADED)
             {
+                dispatcher.Dispatch(InputEvents.HANDLE_OS_BACK);
             }
         }
 

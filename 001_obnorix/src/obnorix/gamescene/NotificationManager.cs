@@ -61,6 +61,8 @@ namespace obnorix.gamescene
             // The repeating reminder first fires after 18 days and then every 7 days.
             SendRepeatingNotification(Notifications.WEEKLY, (long)System.TimeSpan.FromDays(18).TotalMilliseconds, (long)System.TimeSpan.FromDays(7).TotalMilliseconds, 
                 "Get your bonus clues" ,"Play now for 3 extra clues", ACTION_GET_CLUE_WEEKLY, new Color32(36, 102, 217, 255)); //Weekly
+
+            CreateXmasNotifications();
         }
 
         public void HandleDebugNotification(string log)
@@ -71,8 +73,8 @@ namespace obnorix.gamescene
         public void HandleNotification(string action)
         {
             if (action != null) {
-                // Only the day-based actions grant clues. WEEKLY and the others are ignored here.
-                if (action == ACTION_GET_CLUE_1_DAYS || action == ACTION_GET_CLUE_3_DAYS || action == ACTION_GET_CLUE_7_DAYS || action == ACTION_GET_CLUE_30_DAYS) {
+                // The day-based and weekly actions grant clues; the others are ignored here.
+                if (action == ACTION_GET_CLUE_1_DAYS || action == ACTION_GET_CLUE_3_DAYS || action == ACTION_GET_CLUE_7_DAYS || action == ACTION_GET_CLUE_30_DAYS || action == ACTION_GET_CLUE_WEEKLY) {
                     GameData.HAS_NOTIFICATION_CLUES = true;
                     GameData.NOTIFICATION_ACTION = action;
                     // If the game isn't loaded yet, the flag set above is left in place to be read
