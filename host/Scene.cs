@@ -64,6 +64,7 @@ namespace Host
         static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int>
         {
             ["SoundsManagerView.detectiveMessages"] = 1,
+            ["SoundsManagerView.starEarned"] = 3,
             ["WordCountPopupView.stars"] = 3,
             ["WordCountPopupView.diamonds"] = 3,
             ["WordCountPopupView.topBarStars"] = 3,
