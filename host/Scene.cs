@@ -88,8 +88,17 @@ namespace Host
             ["GameView.backButton"] = new Vector3(-2.5f, 4.5f, 0),
         };
 
-        /// <summary>Objects the scene holds hidden until the code shows them: the challenge screens, the result pop-up and the message of the day.</summary>
-        static readonly HashSet<string> Hidden = new HashSet<string> { "MultiplayerScreenView.viewGameObject", "MultiplayerView.growl", "MOTDView.viewObjectContainer" };
+        /// <summary>Objects the scene holds hidden until the code shows them: the challenge screens, the result pop-up, the message of
+        /// the day, the tutorial's pop-ups, the QA tool's overlay and the main menu's daily puzzle button.</summary>
+        static readonly HashSet<string> Hidden = new HashSet<string>
+        {
+            "MultiplayerScreenView.viewGameObject", "MultiplayerView.growl", "MOTDView.viewObjectContainer", "TutorialView.tutorialPopups",
+            "QAToolView.overlay", "MainMenu.dailyPuzzleButton",
+        };
+
+        /// <summary>Containers the code shows, hides or destroys as the whole screen: the view's other fields (but for those held
+        /// hidden themselves) are built inside them.</summary>
+        static readonly HashSet<string> Containers = new HashSet<string> { "MultiplayerScreenView.viewGameObject", "MOTDView.viewObjectContainer", "QAToolView.container" };
 
         static readonly Assembly game = typeof(UnityEngine.Object).Assembly;
         static readonly List<Component> sceneLevel = new List<Component>();
@@ -206,17 +215,24 @@ namespace Host
 
         static void FillFields(object target, GameObject owner, List<Type> chain)
         {
+            var fields = new List<FieldInfo>();
             for (var type = target.GetType(); type != null && !EngineType(type) && type != typeof(object); type = type.BaseType)
-                foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (Serialized(f))
-                        FillField(target, f, owner, chain);
+                fields.AddRange(type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(Serialized));
+            var container = fields.FirstOrDefault(f => Containers.Contains(Key(f)));
+            if (container != null)
+                FillField(target, container, owner, chain);
+            var inside = container?.GetValue(target) as GameObject;
+            foreach (var f in fields.Where(f => f != container))
+                FillField(target, f, inside != null && !Hidden.Contains(Key(f)) ? inside : owner, chain);
         }
+
+        static string Key(FieldInfo f) { return f.DeclaringType.Name + "." + f.Name; }
 
         static void FillField(object target, FieldInfo f, GameObject owner, List<Type> chain)
         {
             var t = f.FieldType;
             var value = f.GetValue(target);
-            var key = f.DeclaringType.Name + "." + f.Name;
+            var key = Key(f);
             if (typeof(UnityEngine.Object).IsAssignableFrom(t))
             {
                 if (!(value as UnityEngine.Object))
@@ -281,6 +297,7 @@ namespace Host
                     go.transform.localPosition = position;
                 AddExtras(go, key);
                 AddExtras(go, t.Name);
+                go.SetActive(!Hidden.Contains(key));
                 var c = go.GetComponent(t) ?? go.AddComponent(t);
                 if (GameObjects.Contains(t.Name))
                     sceneLevel.Add(c);

@@ -19,7 +19,7 @@ public class ChallengeTests : IClassFixture<ShopTests.Server>
         using var own = new ShopTests.Server();
         var owner = HostRun.NewFolder();
         var played = HostRun.Run("game", Menu + "tap GameRoot/GameView/mainMenuView/challengeButton; wait 2; tap " + Mp
-            + "createGameScreen/actionButton; wait 8; drag -1.5 0.5 -1.5 1.5 -0.5 1.5; wait 1; "
+            + "createGameScreen/viewGameObject/actionButton; wait 8; drag -1.5 0.5 -1.5 1.5 -0.5 1.5; wait 1; "
             + "drag 1.5 0.5 0.5 -0.5 -0.5 0.5 -0.5 -0.5; wait 2; drag -0.5 1.5 -0.5 0.5 -1.5 0.5; wait 1; show " + Mp
             + "playerOneScore; wait 125", owner, own.Url);
         Assert.Contains("timerBgAnimator ShowEnd", played);
@@ -32,7 +32,7 @@ public class ChallengeTests : IClassFixture<ShopTests.Server>
         Assert.NotEmpty(link);
 
         var friend = HostRun.Run("game", Menu + "call GameRoot/MultiplayerManager GetMultiplayerData " + link + "; wait 3; show " + Mp
-            + "loadedGameScreen/title; tap " + Mp + "loadedGameScreen/actionButton; wait 8; drag -1.5 0.5 -1.5 1.5 -0.5 1.5; "
+            + "loadedGameScreen/viewGameObject/title; tap " + Mp + "loadedGameScreen/viewGameObject/actionButton; wait 8; drag -1.5 0.5 -1.5 1.5 -0.5 1.5; "
             + "wait 125; show " + Mp + "finalResultScreen", null, own.Url);
         Assert.Contains("\"Your friend found 3 words", friend);
         var friendScore = Regex.Match(friend, "\"played\":true,\"result\":\\{\"score\":(\\d+),\"wordsMade\":1\\}").Groups[1].Value;
@@ -53,7 +53,7 @@ public class ChallengeTests : IClassFixture<ShopTests.Server>
     public void CreatingOfflineRetriesThenPromptsConnectionError()
     {
         var run = HostRun.Run("game", Menu + "tap GameRoot/GameView/mainMenuView/challengeButton; wait 2; tap " + Mp
-            + "createGameScreen/actionButton; wait 10; show GameRoot/OverlayView/warnView/message");
+            + "createGameScreen/viewGameObject/actionButton; wait 10; show GameRoot/OverlayView/warnView/message");
         // The first try and four retries (after 0.1, 1, 2 and 4 s); each failed one but the last logs its error.
         Assert.Equal(4, Regex.Matches(run, "Cannot resolve destination host").Count);
         Assert.Contains("message (0, 0) \"Please check your internet connection and try again\"", run);
@@ -63,10 +63,10 @@ public class ChallengeTests : IClassFixture<ShopTests.Server>
     public void ErrorsAnswerForAnUnknownLinkPromptsAndClearsTheChallenge()
     {
         var run = HostRun.Run("game", Menu + "call GameRoot/MultiplayerManager GetMultiplayerData https://playwf.example/c/nosuchgame; wait 3; "
-            + "show GameRoot/OverlayView/warnView/message; show " + Mp + "loadedGameScreen/actionButton", null, server.Url);
+            + "show GameRoot/OverlayView/warnView/message; show " + Mp + "loadedGameScreen/viewGameObject/actionButton", null, server.Url);
         Assert.DoesNotContain("gs_challenge_acceptor_start", run);
         Assert.Contains("message (0, 0) \"Please check your internet connection and try again\"", run);
-        Assert.Contains("loadedGameScreen/actionButton\n> quit", run);
+        Assert.Contains("loadedGameScreen/viewGameObject/actionButton\n> quit", run);
     }
 
     [Fact]
@@ -75,14 +75,14 @@ public class ChallengeTests : IClassFixture<ShopTests.Server>
         const string tap = "touch down 3 3; touch up 3 3; wait 1; ";
         var run = HostRun.Run("game", Menu + "tap GameRoot/GameView/mainMenuView/playButton; wait 5; " + tap + tap + tap
             + "wait 2; " + tap + tap + "show GameRoot/MOTDView; drag 0 0 1 1 0 1; wait 15; show GameRoot/MOTDView; "
-            + "tap GameRoot/MOTDView/actionButton; wait 2; show GameRoot/MOTDView; show " + Mp + "createGameScreen", null, server.Url);
+            + "tap GameRoot/MOTDView/viewObjectContainer/actionButton; wait 2; show GameRoot/MOTDView; show " + Mp + "createGameScreen", null, server.Url);
         Assert.Contains("https://images.game.example/img/blank.png", run);
         var shown = run.Split("> show GameRoot/MOTDView");
-        Assert.DoesNotContain("viewObjectContainer", shown[1]);
+        Assert.DoesNotContain("backButton", shown[1]);
         Assert.Contains("viewObjectContainer", shown[2]);
         Assert.DoesNotContain("viewObjectContainer", shown[3]);
         Assert.Contains("motd_group=1, motd_tapped=1", run);
-        Assert.Contains("createGameScreen (0, 0)\n  backButton (0, 0)\n  actionButton (0, 0)\n  viewGameObject", run);
+        Assert.Contains("createGameScreen (0, 0)\n  viewGameObject (0, 0)\n    backButton (0, 0)\n    actionButton (0, 0)", run);
     }
 
     [Fact]

@@ -10,7 +10,7 @@ using Xunit;
 public class ToolTests
 {
     const string QA = "GameRoot/QATool/QAToolView";
-    const string Rows = QA + "/menuContainer/levelItemPrefab(Clone)";
+    const string Rows = QA + "/container/menuContainer/levelItemPrefab(Clone)";
     const string Menu = "GameRoot/GameView/mainMenuView";
 
     [Fact]
@@ -26,7 +26,7 @@ public class ToolTests
         Assert.Contains("progressLabel (0, 0) \"1/3\"", game);
         var cleared = HostRun.Run("qatool", $"wait 3; call {QA} ClearData; wait 1; call {QA} Play; show {QA}; tap {Menu}/playButton; wait 3", folder);
         Assert.DoesNotContain("Exception", cleared);
-        Assert.DoesNotContain("container (0, 0)", cleared);
+        Assert.DoesNotContain("container (0, 0)", cleared, StringComparison.OrdinalIgnoreCase);
         Assert.Contains("puzzle_id=training-1", cleared);
     }
 
@@ -50,7 +50,7 @@ public class ToolTests
         server.Start();
         var body = Task.Run(() => Capture(server));
         var output = HostRun.Run("game", "call GameRoot/NotificationManager HandleNotification NOTIFICATION_3_DAYS; wait 3; "
-            + $"tap {Menu}/challengeButton; wait 2; tap GameRoot/MultiplayerManager/createGameScreen/actionButton; wait 3; "
+            + $"tap {Menu}/challengeButton; wait 2; tap GameRoot/MultiplayerManager/createGameScreen/viewGameObject/actionButton; wait 3; "
             + $"tap {Menu}/playButton; wait 5; show GameRoot/ClueMeterView/cluesLabel",
             server: "http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port + "/");
         Assert.Contains("SetNotification(0, 86400000, Get your bonus clues", output);
@@ -122,7 +122,7 @@ public class ToolTests
     [Fact]
     public void AnAlertShowsAndRunsItsHandlerAndRateUsShowsAndCloses()
     {
-        var alert = HostRun.Run("game", $"wait 3; tap {Menu}/challengeButton; wait 2; tap GameRoot/MultiplayerManager/createGameScreen/actionButton; wait 20; "
+        var alert = HostRun.Run("game", $"wait 3; tap {Menu}/challengeButton; wait 2; tap GameRoot/MultiplayerManager/createGameScreen/viewGameObject/actionButton; wait 20; "
             + "show GameRoot/OverlayView/warnView; tap GameRoot/OverlayView/warnView/button; wait 2; show GameRoot/OverlayView/warnView");
         Assert.Contains("message (0, 0) \"Please check your internet connection and try again\"", alert);
         Assert.Contains("buttonLabel (0, 0) \"OK\"", alert);
