@@ -94,8 +94,8 @@ public class ChallengeTests : IClassFixture<ShopTests.Server>
         var id = Regex.Match(made, "\"id\":\"(\\w+)\"").Groups[1].Value;
         const string test = "GameRoot/TestServerData";
         var run = HostRun.Run("game", Menu + "add GameRoot TestServerData; call " + test + " MakeRequest; wait 1; call " + test
-            + " LoadHistory; wait 1; call " + test + " SendScore " + id + " 120 15; wait 1; call " + test + " LoadGame " + id
-            + "; wait 1; show " + test, null, server.Url);
+            + " LoadHistory; wait 1; call " + test + " SendScore " + id + " 120 15; wait 1; call " + test + " LoadGame nosuchgame; wait 1; call "
+            + test + " LoadGame " + id + "; wait 1; show " + test, null, server.Url);
         Assert.Contains("\"owner\":{\"id\":\"YOUR_USER_ID\"", run);
         Assert.Contains("{\"games\":[{", run);
         Assert.Contains("Upload complete!", run);

@@ -14,6 +14,8 @@ namespace UnityEngine
 {
     public static class JsonUtility
     {
+        static readonly JsonElement Empty = JsonDocument.Parse("{}").RootElement;
+
         public static string ToJson(object obj) { return ToJson(obj, false); }
         public static string ToJson(object obj, bool prettyPrint)
         {
@@ -114,7 +116,7 @@ namespace UnityEngine
             }
             foreach (var f in fields)
                 if (!f.FieldType.IsValueType && f.FieldType != typeof(string) && ElementType(f.FieldType) == null && f.GetValue(obj) == null)
-                    f.SetValue(obj, Activator.CreateInstance(f.FieldType, true));
+                    f.SetValue(obj, ReadValue(Empty, f.FieldType, null));
         }
 
         static object ReadValue(JsonElement json, Type type, object current)
