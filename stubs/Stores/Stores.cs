@@ -1,7 +1,2 @@
 // Stand-in for the Stores namespace: PurchasesMediator imports it and uses nothing from it.
-namespace Stores
-{
-    internal static class StoresNamespace
-    {
-    }
-}
+namespace Stores { }
