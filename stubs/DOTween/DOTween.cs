@@ -20,13 +20,8 @@ namespace DG.Tweening
         internal static void Add(Tween tween)
         {
             live.Add(tween);
-            Engine.EachFrame(() =>
-            {
-                if (live.Contains(tween) && !tween.Advance(Time.deltaTime))
-                    return false;
-                live.Remove(tween);
-                return true;
-            });
+            Engine.Tween(() => !live.Contains(tween) || tween.Target == null && live.Remove(tween), () => tween.delay, tween.Start,
+                played => tween.Play(played) && live.Remove(tween));
         }
     }
 }

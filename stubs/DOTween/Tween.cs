@@ -19,32 +19,25 @@ namespace DG.Tweening
 
     public abstract class Tween
     {
-        internal float duration, delay, elapsed;
+        internal float duration, delay;
         internal int loops = 1;
         internal LoopType loopType;
         internal Ease ease = Ease.OutQuad;
         internal TweenCallback onStart, onComplete;
-        bool started;
 
         internal abstract Object Target { get; }
         internal abstract void Begin();
         internal abstract void Apply(float t);
 
-        internal bool Advance(float dt)
+        internal void Start()
         {
-            if (Target == null)
-                return true;
-            elapsed += dt;
-            if (elapsed < delay)
-                return false;
-            if (!started)
-            {
-                started = true;
-                Begin();
-                if (onStart != null)
-                    onStart();
-            }
-            float played = elapsed - delay;
+            Begin();
+            if (onStart != null)
+                onStart();
+        }
+
+        internal bool Play(float played)
+        {
             bool done = loops >= 0 && played >= duration * loops - 1e-4f;
             int loop = done ? loops - 1 : (int)(played / duration);
             float position = done ? 1f : (played - loop * duration) / duration;

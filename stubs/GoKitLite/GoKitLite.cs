@@ -19,18 +19,12 @@ namespace Prime31.GoKitLite
 
         public Tween scaleTo(Transform transform, float duration, Vector3 targetScale, bool isRelative = false)
         {
-            return Add(new Tween(transform, duration, targetScale, isRelative, () => transform.localScale, v => transform.localScale = v));
+            return new Tween(transform, duration, targetScale, isRelative, () => transform.localScale, v => transform.localScale = v);
         }
 
         public Tween localPositionTo(Transform transform, float duration, Vector3 targetPosition, bool isRelative = false)
         {
-            return Add(new Tween(transform, duration, targetPosition, isRelative, () => transform.localPosition, v => transform.localPosition = v));
-        }
-
-        static Tween Add(Tween tween)
-        {
-            Engine.EachFrame(() => tween.Advance(Time.deltaTime));
-            return tween;
+            return new Tween(transform, duration, targetPosition, isRelative, () => transform.localPosition, v => transform.localPosition = v);
         }
 
         public class Tween
@@ -42,9 +36,8 @@ namespace Prime31.GoKitLite
             readonly Func<Vector3> get;
             readonly Action<Vector3> set;
             EaseType easeType;
-            float delay, elapsed;
+            float delay;
             Action<Transform> onComplete;
-            bool started;
             Vector3 start, end;
 
             internal Tween(Transform transform, float duration, Vector3 target, bool isRelative, Func<Vector3> get, Action<Vector3> set)
@@ -55,6 +48,7 @@ namespace Prime31.GoKitLite
                 this.isRelative = isRelative;
                 this.get = get;
                 this.set = set;
+                Engine.Tween(() => transform == null, () => delay, Begin, Play);
             }
 
             public Tween setEaseType(EaseType easeType)
@@ -75,20 +69,15 @@ namespace Prime31.GoKitLite
                 return this;
             }
 
-            internal bool Advance(float dt)
+            void Begin()
             {
-                if (transform == null)
-                    return true;
-                elapsed += dt;
-                if (elapsed < delay)
-                    return false;
-                if (!started)
-                {
-                    started = true;
-                    start = get();
-                    end = isRelative ? start + target : target;
-                }
-                float t = duration <= 0 ? 1f : Math.Min(1f, (elapsed - delay + 1e-4f) / duration);
+                start = get();
+                end = isRelative ? start + target : target;
+            }
+
+            bool Play(float played)
+            {
+                float t = duration <= 0 ? 1f : Math.Min(1f, (played + 1e-4f) / duration);
                 set(start + (end - start) * Ease(t));
                 if (t < 1f)
                     return false;

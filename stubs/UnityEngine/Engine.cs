@@ -63,6 +63,28 @@ namespace UnityEngine
         /// <summary>Runs the step at the start of each frame until it returns true or throws (tweens).</summary>
         internal static void EachFrame(Func<bool> step) { Post(() => { if (!step()) EachFrame(step); }); }
 
+        /// <summary>A tween's frames (DOTween, GoKitLite): once its delay has passed it begins, then plays the seconds
+        /// since its delay each frame, until play answers true or its target is gone.</summary>
+        internal static void Tween(Func<bool> gone, Func<float> delay, Action begin, Func<float, bool> play)
+        {
+            float elapsed = 0;
+            bool started = false;
+            EachFrame(() =>
+            {
+                if (gone())
+                    return true;
+                elapsed += Time.deltaTime;
+                if (elapsed < delay())
+                    return false;
+                if (!started)
+                {
+                    started = true;
+                    begin();
+                }
+                return play(elapsed - delay());
+            });
+        }
+
         /// <summary>Real outside work (a web request): the next frame waits for it (up to 30 s), so simulated time does not race it.</summary>
         public static void Hold(Task work)
         {
