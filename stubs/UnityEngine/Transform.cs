@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Transform (no engine here): hierarchy and position/rotation/scale.
+// Stand-in for Unity's UnityEngine.Transform (no engine here): hierarchy, position, scale and the eulerAngles the game sets (no rotation).
 using System.Collections;
 using System.Collections.Generic;
 
@@ -10,8 +10,8 @@ namespace UnityEngine
         internal List<Transform> children = new List<Transform>();
 
         public Vector3 localPosition;
-        public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
+        public Vector3 eulerAngles;
 
         internal Transform() { }
 
@@ -32,7 +32,6 @@ namespace UnityEngine
                 if (t == this)
                     return;
             var pos = position;
-            var rot = rotation;
             var scale = lossyScale;
             bool before = gameObject.activeInHierarchy;
             SetParentRaw(p);
@@ -40,7 +39,6 @@ namespace UnityEngine
             {
                 var ps = p == null ? Vector3.one : p.lossyScale;
                 localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
-                rotation = rot;
                 position = pos;
             }
             Engine.HierarchyChanged(gameObject, before);
@@ -76,29 +74,21 @@ namespace UnityEngine
             set { localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value); }
         }
 
-        public Quaternion rotation
-        {
-            get { return parentTransform == null ? localRotation : parentTransform.rotation * localRotation; }
-            set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
-        }
-
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-
-        public Vector3 lossyScale
+        Vector3 lossyScale
         {
             get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); }
         }
 
-        public Vector3 TransformPoint(Vector3 p)
+        Vector3 TransformPoint(Vector3 p)
         {
-            var inParent = localPosition + localRotation * Vector3.Scale(localScale, p);
+            var inParent = localPosition + Vector3.Scale(localScale, p);
             return parentTransform == null ? inParent : parentTransform.TransformPoint(inParent);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 p)
+        Vector3 InverseTransformPoint(Vector3 p)
         {
             var inParent = parentTransform == null ? p : parentTransform.InverseTransformPoint(p);
-            var v = Quaternion.Inverse(localRotation) * (inParent - localPosition);
+            var v = inParent - localPosition;
             return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
         }
 
