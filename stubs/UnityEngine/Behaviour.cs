@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Behaviour (no engine here): the enabled flag and its OnEnable/OnDisable.
+// Stand-in for Unity's UnityEngine.Behaviour (no engine here): the enabled flag.
 namespace UnityEngine
 {
     public class Behaviour : Component

@@ -30,9 +30,9 @@ namespace UnityEngine
             Owner.coroutines.Remove(this);
         }
 
-        internal void Resume(bool endOfFrame)
+        internal void Resume()
         {
-            if (Done || endOfFrame != waitingFor is WaitForEndOfFrame || !endOfFrame && steppedFrame == Time.frameCount)
+            if (Done || steppedFrame == Time.frameCount)
                 return;
             switch (waitingFor)
             {

@@ -30,7 +30,7 @@ namespace UnityEngine
             loadStart = objects.Count;
         }
 
-        /// <summary>Awake and OnEnable for every active object made since BeginLoad, parents before children.</summary>
+        /// <summary>Awake for every active object made since BeginLoad, parents before children.</summary>
         public static void EndLoad()
         {
             loading = false;
@@ -100,7 +100,7 @@ namespace UnityEngine
                 Frame();
         }
 
-        /// <summary>One frame: time steps, posted actions, Start, FixedUpdate, Update, coroutines, LateUpdate, end of frame, Destroy.</summary>
+        /// <summary>One frame: time steps, posted actions, Start, FixedUpdate, Update, coroutines, Destroy.</summary>
         public static void Frame()
         {
             WaitForHeldWork();
@@ -147,11 +147,7 @@ namespace UnityEngine
             Each(behaviours, "Update");
             foreach (var b in behaviours)
                 foreach (var c in b.coroutines.ToArray())
-                    c.Resume(false);
-            Each(behaviours, "LateUpdate");
-            foreach (var b in Behaviours())
-                foreach (var c in b.coroutines.ToArray())
-                    c.Resume(true);
+                    c.Resume();
             foreach (var d in destroyQueue.Where(d => d.Value <= Time.time + 1e-4f).ToArray())
             {
                 destroyQueue.Remove(d);
@@ -218,8 +214,6 @@ namespace UnityEngine
                 b.awoken = true;
                 Call(b, "Awake", null);
             }
-            if (b.enabledSelf && !b.destroyed && b.gameObject.activeInHierarchy)
-                Call(b, "OnEnable", null);
         }
 
         internal static void Awaken(GameObject go)
@@ -241,11 +235,7 @@ namespace UnityEngine
         static void Deactivate(GameObject go)
         {
             foreach (var b in go.ComponentList.OfType<MonoBehaviour>().ToArray())
-            {
                 b.StopAllCoroutines();
-                if (b.awoken && b.enabledSelf)
-                    Call(b, "OnDisable", null);
-            }
             foreach (Transform child in go.transform)
                 if (child.gameObject.activeSelf)
                     Deactivate(child.gameObject);
@@ -267,8 +257,6 @@ namespace UnityEngine
                 return;
             if (b.enabledSelf)
                 Wake(m);
-            else if (m.awoken)
-                Call(m, "OnDisable", null);
         }
 
         internal static void QueueDestroy(Object obj, float delay) { destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + delay)); }
@@ -289,8 +277,6 @@ namespace UnityEngine
                 if (c is MonoBehaviour b)
                 {
                     b.StopAllCoroutines();
-                    if (b.awoken && b.isActiveAndEnabled)
-                        Call(b, "OnDisable", null);
                     if (b.awoken)
                         Call(b, "OnDestroy", null);
                 }

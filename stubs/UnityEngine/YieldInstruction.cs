@@ -1,4 +1,4 @@
-// Stand-in for Unity's yield instructions (no engine here): YieldInstruction, WaitForSeconds, WaitForEndOfFrame.
+// Stand-in for Unity's yield instructions (no engine here): YieldInstruction, WaitForSeconds.
 namespace UnityEngine
 {
     public class YieldInstruction { }
@@ -8,6 +8,4 @@ namespace UnityEngine
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 }
