@@ -32,18 +32,11 @@ namespace UnityEngine
         {
             if (string.IsNullOrEmpty(json))
                 return null;
-            var obj = Activator.CreateInstance(type, true);
-            FromJsonOverwrite(json, obj);
-            return obj;
-        }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
             using (var doc = JsonDocument.Parse(json))
             {
                 if (doc.RootElement.ValueKind != JsonValueKind.Object)
                     throw new ArgumentException("JSON must represent an object type.");
-                ReadObject(doc.RootElement, objectToOverwrite);
+                return ReadValue(doc.RootElement, type, null);
             }
         }
 

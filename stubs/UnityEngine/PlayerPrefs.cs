@@ -36,7 +36,7 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) { DeleteKey(key); Prefs.floats[key] = value; }
         public static void SetString(string key, string value) { DeleteKey(key); Prefs.strings[key] = value; }
 
-        public static void DeleteKey(string key)
+        static void DeleteKey(string key)
         {
             Prefs.ints.Remove(key);
             Prefs.floats.Remove(key);

@@ -16,7 +16,7 @@ namespace UnityEngine
         }
 
         // Reads the size from a PNG header; other data leaves the 8x8 texture Unity shows for a bad image.
-        public bool LoadImage(byte[] data)
+        internal bool LoadImage(byte[] data)
         {
             bool png = data != null && data.Length >= 24 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G';
             width = png ? BigEndian(data, 16) : 8;
