@@ -30,7 +30,7 @@ namespace UnityEngine
             loadStart = objects.Count;
         }
 
-        /// <summary>Awake and OnEnable for every active object made since BeginLoad, parents before children.</summary>
+        /// <summary>Awake for every active object made since BeginLoad, parents before children.</summary>
         public static void EndLoad()
         {
             loading = false;
@@ -63,6 +63,28 @@ namespace UnityEngine
         /// <summary>Runs the step at the start of each frame until it returns true or throws (tweens).</summary>
         internal static void EachFrame(Func<bool> step) { Post(() => { if (!step()) EachFrame(step); }); }
 
+        /// <summary>A tween's frames (DOTween, GoKitLite): once its delay has passed it begins, then plays the seconds
+        /// since its delay each frame, until play answers true or its target is gone.</summary>
+        internal static void Tween(Func<bool> gone, Func<float> delay, Action begin, Func<float, bool> play)
+        {
+            float elapsed = 0;
+            bool started = false;
+            EachFrame(() =>
+            {
+                if (gone())
+                    return true;
+                elapsed += Time.deltaTime;
+                if (elapsed < delay())
+                    return false;
+                if (!started)
+                {
+                    started = true;
+                    begin();
+                }
+                return play(elapsed - delay());
+            });
+        }
+
         /// <summary>Real outside work (a web request): the next frame waits for it (up to 30 s), so simulated time does not race it.</summary>
         public static void Hold(Task work)
         {
@@ -78,7 +100,7 @@ namespace UnityEngine
                 Frame();
         }
 
-        /// <summary>One frame: time steps, posted actions, Start, FixedUpdate, Update, coroutines, LateUpdate, end of frame, Destroy.</summary>
+        /// <summary>One frame: time steps, posted actions, Start, FixedUpdate, Update, coroutines, Destroy.</summary>
         public static void Frame()
         {
             WaitForHeldWork();
@@ -125,11 +147,7 @@ namespace UnityEngine
             Each(behaviours, "Update");
             foreach (var b in behaviours)
                 foreach (var c in b.coroutines.ToArray())
-                    c.Resume(false);
-            Each(behaviours, "LateUpdate");
-            foreach (var b in Behaviours())
-                foreach (var c in b.coroutines.ToArray())
-                    c.Resume(true);
+                    c.Resume();
             foreach (var d in destroyQueue.Where(d => d.Value <= Time.time + 1e-4f).ToArray())
             {
                 destroyQueue.Remove(d);
@@ -196,8 +214,6 @@ namespace UnityEngine
                 b.awoken = true;
                 Call(b, "Awake", null);
             }
-            if (b.enabledSelf && !b.destroyed && b.gameObject.activeInHierarchy)
-                Call(b, "OnEnable", null);
         }
 
         internal static void Awaken(GameObject go)
@@ -219,11 +235,7 @@ namespace UnityEngine
         static void Deactivate(GameObject go)
         {
             foreach (var b in go.ComponentList.OfType<MonoBehaviour>().ToArray())
-            {
                 b.StopAllCoroutines();
-                if (b.awoken && b.enabledSelf)
-                    Call(b, "OnDisable", null);
-            }
             foreach (Transform child in go.transform)
                 if (child.gameObject.activeSelf)
                     Deactivate(child.gameObject);
@@ -245,8 +257,6 @@ namespace UnityEngine
                 return;
             if (b.enabledSelf)
                 Wake(m);
-            else if (m.awoken)
-                Call(m, "OnDisable", null);
         }
 
         internal static void QueueDestroy(Object obj, float delay) { destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + delay)); }
@@ -267,8 +277,6 @@ namespace UnityEngine
                 if (c is MonoBehaviour b)
                 {
                     b.StopAllCoroutines();
-                    if (b.awoken && b.isActiveAndEnabled)
-                        Call(b, "OnDisable", null);
                     if (b.awoken)
                         Call(b, "OnDestroy", null);
                 }

@@ -14,6 +14,8 @@ namespace UnityEngine
 {
     public static class JsonUtility
     {
+        static readonly JsonElement Empty = JsonDocument.Parse("{}").RootElement;
+
         public static string ToJson(object obj) { return ToJson(obj, false); }
         public static string ToJson(object obj, bool prettyPrint)
         {
@@ -30,18 +32,11 @@ namespace UnityEngine
         {
             if (string.IsNullOrEmpty(json))
                 return null;
-            var obj = Activator.CreateInstance(type, true);
-            FromJsonOverwrite(json, obj);
-            return obj;
-        }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
             using (var doc = JsonDocument.Parse(json))
             {
                 if (doc.RootElement.ValueKind != JsonValueKind.Object)
                     throw new ArgumentException("JSON must represent an object type.");
-                ReadObject(doc.RootElement, objectToOverwrite);
+                return ReadValue(doc.RootElement, type, null);
             }
         }
 
@@ -114,7 +109,7 @@ namespace UnityEngine
             }
             foreach (var f in fields)
                 if (!f.FieldType.IsValueType && f.FieldType != typeof(string) && ElementType(f.FieldType) == null && f.GetValue(obj) == null)
-                    f.SetValue(obj, Activator.CreateInstance(f.FieldType, true));
+                    f.SetValue(obj, ReadValue(Empty, f.FieldType, null));
         }
 
         static object ReadValue(JsonElement json, Type type, object current)
