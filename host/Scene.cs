@@ -100,6 +100,10 @@ namespace Host
         /// hidden themselves) are built inside them.</summary>
         static readonly HashSet<string> Containers = new HashSet<string> { "MultiplayerScreenView.viewGameObject", "MOTDView.viewObjectContainer", "QAToolView.container" };
 
+        /// <summary>Fields the scene sets to the screen of the view that holds their component: a menu's transitions slide the
+        /// view's viewGameObject, whose position its mediator reads (x == 0 is on screen).</summary>
+        static readonly Dictionary<string, string> Screens = new Dictionary<string, string> { ["MenuTransitions.menu"] = "viewGameObject" };
+
         static readonly Assembly game = typeof(UnityEngine.Object).Assembly;
         static readonly List<Component> sceneLevel = new List<Component>();
 
@@ -224,6 +228,11 @@ namespace Host
             var inside = container?.GetValue(target) as GameObject;
             foreach (var f in fields.Where(f => f != container))
                 FillField(target, f, inside != null && !Hidden.Contains(Key(f)) ? inside : owner, chain);
+            foreach (var f in fields)
+                if (f.GetValue(target) is Component c)
+                    foreach (var g in c.GetType().GetFields())
+                        if (Screens.TryGetValue(Key(g), out var screen) && fields.FirstOrDefault(s => s.Name == screen)?.GetValue(target) is GameObject go)
+                            g.SetValue(c, go.transform);
         }
 
         static string Key(FieldInfo f) { return f.DeclaringType.Name + "." + f.Name; }
@@ -233,6 +242,8 @@ namespace Host
             var t = f.FieldType;
             var value = f.GetValue(target);
             var key = Key(f);
+            if (Screens.ContainsKey(key))
+                return;
             if (typeof(UnityEngine.Object).IsAssignableFrom(t))
             {
                 if (!(value as UnityEngine.Object))

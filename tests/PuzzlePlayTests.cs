@@ -104,10 +104,16 @@ public class PuzzlePlayTests
     {
         var folder = HostRun.NewFolder();
         HostRun.Run("qatool", "wait 3; call GameRoot/QATool/QAToolView SaveData; wait 1", folder);
-        var run = HostRun.Run("game", PackMenu + "key escape; wait 3; tap GameRoot/GameView/mainMenuView/challengeButton; wait 2; key escape; wait 2; "
-            + "show GameRoot/MultiplayerManager/createGameScreen", folder);
-        var library = After(run, "key escape");
-        Assert.Contains("menuAnimator Show", library.Substring(0, library.IndexOf("> tap")));
+        // A level menu back to the library, the library to the main menu, a back there that has nothing to close,
+        // then Play still opens the library; last the challenge create screen.
+        var run = HostRun.Run("game", PackMenu + "call " + Items + " SelectPack; wait 3; key escape; wait 3; key escape; wait 3; key escape; wait 2; "
+            + "tap GameRoot/GameView/mainMenuView/playButton; wait 3; key escape; wait 3; tap GameRoot/GameView/mainMenuView/challengeButton; wait 2; "
+            + "key escape; wait 2; show GameRoot/MultiplayerManager/createGameScreen", folder);
+        var keys = run.Split("> key escape");
+        Assert.DoesNotContain("menuAnimator Show", keys[1]);
+        Assert.Contains("menuAnimator Show", keys[2]);
+        Assert.Contains("menuAnimator Hide", keys[3]);
+        Assert.Contains("menuAnimator Show", keys[4]);
         Assert.DoesNotContain("viewGameObject", After(run, "show GameRoot/MultiplayerManager/createGameScreen"));
     }
 

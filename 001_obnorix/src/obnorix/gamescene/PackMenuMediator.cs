@@ -180,10 +180,10 @@ namespace obnorix.gamescene
 
 		private void HandleShowMainMenu () {
 			if ( view.viewGameObject.activeSelf == true ) {
-				GameData.GAME_BLOCKED = true;
 				// Only a menu sitting at x == 0, fully shown, animates back. A pack menu still
 				// mid-slide ignores the request.
 				if ( view.viewGameObject.transform.localPosition.x == 0 ) {
+					GameData.GAME_BLOCKED = true;
 					view.viewGameObject.SetActive(true);
 					view.menuTop.SetActive(false);
 					view.transitions.AnimateHidePackToMainMenu();
