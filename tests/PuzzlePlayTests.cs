@@ -38,7 +38,7 @@ public class PuzzlePlayTests
         var folder = HostRun.NewFolder();
         var run = HostRun.Run("game", Play + "show GameRoot/GridView; show GameRoot/ClueGridView; show GameRoot/TutorialView; " + Taps +
             "drag 0 0 -1 0 -1 -1; wait 2; show GameRoot/ClueMeterView/cluesLabel; drag -1 1 -1 0 0 1; wait 2; drag 0 0 -1 0 -1 -1; wait 2; show GameRoot/TutorialView; " +
-            Taps + "drag -1 0 0 1 1 1; wait 2; drag 0 0 1 1 0 1; wait 15; show GameRoot/GameView/levelNumber", folder);
+            Taps + "drag -1 0 0 1 1 1; wait 2; drag 0 0 1 0 1 -1; wait 2; drag 0 0 1 1 0 1; wait 15; show GameRoot/GameView/levelNumber", folder);
         Assert.Contains("gridTilePrefab(Clone)#4 (0, 0) [f]", run);
         Assert.Contains("label (-0.6, 3.2) \"F\"", run);
         Assert.Contains("Hello! Let's start", run);
@@ -49,7 +49,7 @@ public class PuzzlePlayTests
         Assert.Contains("genericSameWord", run);
         Assert.Contains("You already\nmade FAR", run);
         Assert.Contains("word=fog", run);
-        // A third word makes it a two-star end: each star plays its sound.
+        // A third extra word (fur) makes it a two-star end: each star plays its sound.
         Assert.Contains("starEarned[1]", run);
         Assert.DoesNotContain("starEarned[2]", run);
         Assert.Contains("puzzle_id=training-2", After(run, "drag 0 0 1 1 0 1"));
@@ -58,7 +58,7 @@ public class PuzzlePlayTests
 
         var again = HostRun.Run("game", PackMenu + "show " + Items + "; call " + Items + " SelectPack; wait 3; show " + Levels, folder);
         Assert.Contains("progressLabel (0, 0) \"1/7\"", again);
-        Assert.Contains("wordsFoundLabel (0, 0) \"3 words found\"", again);
+        Assert.Contains("wordsFoundLabel (0, 0) \"4 words found\"", again);
         Assert.DoesNotContain("Player state cleared", again);
     }
 

@@ -47,16 +47,19 @@ public class RulesTests
     [Fact]
     public void StarsFollowTheShareOfExtraWordsFound()
     {
-        // 130 words of which 5 are targets: maxWords = ceil(125 * 0.8) = 100. The second level has
-        // ceil(3 * 0.8) = 3 words past its 3 targets, too few: any word found gives three stars.
+        // 130 words of which 5 are targets: maxWords = ceil(125 * 0.8) = 100, and only the words past
+        // the 5 targets count. The second level has ceil(3 * 0.8) = 3 words past its 3 targets, too
+        // few: any word found gives three stars.
         var data = Make(1, Level(125, "a", "b", "c", "d", "e"), Level(3, "cat", "dog", "owl"));
         int Stars(int level, int found)
         {
             data.packState.levels[level].wordsFound = data.pack.levels[level].extraWordsToFind.Take(found).ToList();
             return data.GetStarsCount(level);
         }
-        Assert.Equal(new[] { 0, 0, 1, 1, 2, 2, 3 }, new[] { 0, 9, 10, 24, 25, 49, 50 }.Select(n => Stars(0, n)));
+        Assert.Equal(new[] { 0, 0, 0, 1, 1, 2, 2, 3 }, new[] { 0, 5, 14, 15, 29, 30, 54, 55 }.Select(n => Stars(0, n)));
         Assert.Equal(new[] { 0, 3 }, new[] { 0, 1 }.Select(n => Stars(1, n)));
+        Stars(0, 15);
+        Assert.Equal(25 - 10, data.GetWordsForNextStar());
     }
 
     [Fact]
@@ -95,6 +98,16 @@ public class RulesTests
         Assert.Equal(1, data.gamePuzzleState.completedLevelsById["pack0"]);
         Assert.True(data.gamePuzzleState.purchasedPacks["pack0"]);
         Assert.Equal(1, data.LastUnlockedLevel());
+
+        // Finishing an earlier level keeps the count; a level with no saved state gets a fresh one.
+        data.SelectLevel(2);
+        data.EndLevel();
+        data.SelectLevel(0);
+        data.EndLevel();
+        Assert.Equal(3, data.gamePuzzleState.completedLevelsById["pack0"]);
+        data.packState.levels.RemoveRange(1, 2);
+        data.SelectLevel(2);
+        Assert.Equal(new[] { false, false, false }, data.levelState.lettersRevealed);
     }
 
     [Fact]
@@ -162,10 +175,11 @@ public class RulesTests
     [Fact]
     public void HiddenTargetWordsAreTheTargetsNotYetFound()
     {
-        var data = Make(1, Level(1, "cat", "dog", "owl"));
+        var data = Make(1, Level(1, "cat", "dog", "owl"), Level(0, "emu", "dog"));
         data.levelState.wordsFound.AddRange(new[] { "dog", "extra0" });
         Assert.Equal(new[] { "cat", "owl" }, data.GetHiddenTargetWords(data.level));
         Assert.Equal(new[] { "cat", "owl" }, data.GetHiddenTargetWords(data.levelPuzzle, data.levelState));
+        Assert.Equal(new[] { "emu", "dog" }, data.GetHiddenTargetWords(data.pack.levels[1], data.packState.levels[1]));
         Assert.False(data.IsTargetWordRevealed("cat"));
         Assert.True(data.IsTargetWordRevealed("dog"));
     }

@@ -199,9 +199,15 @@ namespace obnorix
                     state.lettersRevealed.Add(false);
                 }
 
-                // Assigning through the indexer needs packState.levels to exist and hold at least
-                // levelIndex + 1 entries, so the null and short-list cases checked above still
-                // throw here.
+                // A missing or short list is filled with blank states up to this level first.
+                if (packState.levels == null)
+                {
+                    packState.levels = new List<LevelStateData>();
+                }
+                while (packState.levels.Count <= levelIndex)
+                {
+                    packState.levels.Add(new LevelStateData());
+                }
                 packState.levels[levelIndex] = state;
             }
 
@@ -247,13 +253,13 @@ namespace obnorix
         }
 
 		/// <summary>
-		/// The stored completion count is set to this level's number plus one, which is the highest
-		/// completed level and not a running count, so replaying an earlier level lowers it.
+		/// The stored completion count is raised to this level's number plus one, the highest
+		/// completed level; finishing an earlier level never lowers it.
 		/// </summary>
 		public void EndLevel()
 		{
             MakeLevelComplete(packNumber, levelNumber);
-			gamePuzzleState.completedLevelsById[GetPackId()] = levelNumber + 1;              
+			gamePuzzleState.completedLevelsById[GetPackId()] = Math.Max(gamePuzzleState.completedLevelsById[GetPackId()], levelNumber + 1);              
 		}
 
 		//Level data//////////////////////////////////////////		
@@ -275,9 +281,9 @@ namespace obnorix
    		}
 
 		/// <summary>
-		/// Uses the LevelData fields, but takes the found count from levelState.wordsFound, which
-		/// also holds target words. Example: maxWords 20, one star, 3 words found gives ceil(0.25 *
-		/// 20) - 3 = 2.
+		/// Uses the LevelData fields and counts the words of levelState.wordsFound that are not
+		/// target words. Example: maxWords 20, one star, 3 extra words found gives ceil(0.25 * 20)
+		/// - 3 = 2.
 		/// </summary>
 		public int GetWordsForNextStar()
 		{
@@ -306,7 +312,7 @@ namespace obnorix
 				needed = Mathf.CeilToInt(THREE_STAR_RATIO * maxWords);
 			}
 
-			int leftToEarn = needed - levelState.wordsFound.Count;
+			int leftToEarn = needed - levelState.wordsFound.Count(w => !level.targetWords.Contains(w));
 			if (leftToEarn < 0)
 			{
 				leftToEarn = 0;
@@ -336,9 +342,9 @@ namespace obnorix
                 puzzleData = pack.levels[levelIndex];
                 stateData = packState.levels[levelIndex];
             }
-			// Counts every found word, including target words, against maxWords.
-			int extraWordsFound = stateData.wordsFound.Count;
-            if (extraWordsFound == 0)
+			// Counts the found words that are not target words against maxWords.
+			int extraWordsFound = stateData.wordsFound.Count(w => !puzzleData.targetWords.Contains(w));
+            if (stateData.wordsFound.Count == 0)
             {
                 return 0;
             }            
@@ -541,9 +547,9 @@ namespace obnorix
 
             for (int i = 0; i < levelPuzzle.targetWords.Count; i++)
             {
-                if (level.wordsFound.Contains(levelPuzzle.targetWords[i]) == false)
+                if (levelState.wordsFound.Contains(levelPuzzle.targetWords[i]) == false)
                 {
-                    hidden.Add(level.targetWords[i]);
+                    hidden.Add(levelPuzzle.targetWords[i]);
                 }
             }
 

@@ -73,9 +73,9 @@ namespace obnorix.gamescene
             }
             
             
-            // Stores the count of completed levels, which is the level number plus 1, keyed by
-            // pack ID.
-            puzzleData.gamePuzzleState.completedLevelsById[puzzleData.GetPackId()] = puzzleData.levelNumber+1;
+            // Stores the count of completed levels, at least the level number plus 1, keyed by
+            // pack ID; finishing an earlier level never lowers it.
+            puzzleData.gamePuzzleState.completedLevelsById[puzzleData.GetPackId()] = System.Math.Max(puzzleData.gamePuzzleState.completedLevelsById[puzzleData.GetPackId()], puzzleData.levelNumber+1);
             
             // After the last level of a pack the saved level resets to 0, so that pack would
             // restart from the beginning.

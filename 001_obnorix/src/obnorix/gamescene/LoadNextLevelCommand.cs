@@ -13,8 +13,9 @@ namespace obnorix.gamescene {
 			int page = puzzleData.packNumber;
 			index++;
 
-			// The saved count is the next level index, equal to the number of completed levels.
-			puzzleData.gamePuzzleState.completedLevelsById[puzzleData.GetPackId()] = index;
+			// The saved count is at least the next level index, the number of completed levels;
+			// an earlier level never lowers it.
+			puzzleData.gamePuzzleState.completedLevelsById[puzzleData.GetPackId()] = System.Math.Max(puzzleData.gamePuzzleState.completedLevelsById[puzzleData.GetPackId()], index);
 			if(puzzleData.pack != null && puzzleData.pack.levels.Count == index) {
 				index = 0;
 				page++;
