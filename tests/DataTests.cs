@@ -85,7 +85,16 @@ public class DataTests
         Assert.Equal(2, again.packState.levels[0].clues);
         Assert.True(again.IsLevelCompleted(0, 0));
         Assert.False(again.IsLevelLocked(0, 1));
+
+        // A saved state shorter than its pack (the pack gained a level) still loads and selects.
+        again.packState.levels.RemoveRange(1, again.packState.levels.Count - 1);
+        again.PackIsDirty(0);
+        Engine.RunOnLoop(() => second.game.dispatcher.Dispatch("save"));
         Object.Destroy(second.gameObject);
+        var shorter = Load(out var third);
+        Assert.Equal(again.pack.levels.Count, shorter.packState.levels.Count);
+        Assert.Same(shorter.packsState[id], shorter.packState);
+        Object.Destroy(third.gameObject);
         Engine.Frame();
     }
 

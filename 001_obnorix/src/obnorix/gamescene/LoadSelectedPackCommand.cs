@@ -4,6 +4,7 @@ using obnorix.core;
 using System.Collections;
 using UnityEngine;
 using System.IO;
+using System.Globalization;
 using UnityEngine.Networking;
 using strange.extensions.context.api;
 using strange.extensions.dispatcher.eventdispatcher.api;
@@ -31,7 +32,7 @@ namespace obnorix.gamescene {
 
 			// Pack colors are stored as "r,g,b" floats from 0 to 1; alpha is fixed at 1.
 			string[] colors = puzzleData.gamePuzzleData.packColors[puzzleData.gamePuzzleData.packIDs[selectedIndex]].Split(',');
-			PuzzleData.PACK_COLOR = new UnityEngine.Color(float.Parse(colors[0]),float.Parse(colors[1]),float.Parse(colors[2]),1);
+			PuzzleData.PACK_COLOR = new UnityEngine.Color(float.Parse(colors[0], CultureInfo.InvariantCulture),float.Parse(colors[1], CultureInfo.InvariantCulture),float.Parse(colors[2], CultureInfo.InvariantCulture),1);
 			
 			MonoBehaviour mono = contextView.GetComponent<GameRoot>();
 
@@ -123,7 +124,8 @@ namespace obnorix.gamescene {
 				int previousPackIndex = selectedIndex-1;
 				// A locked pack is offered only after the one before it is completed.
 				if(previousPackIndex >= 0 && !puzzleData.IsPackCompleted(previousPackIndex)) {
-					// The locked path leaves without Release, so the command stays retained.
+					// The locked path fails the command, which releases it and stops the sequence.
+					Fail();
 					yield break;
 				}
 				// Debug builds unlock the pack without a real store purchase.
@@ -136,6 +138,7 @@ namespace obnorix.gamescene {
 					itemVO.item_iap_id = puzzleData.GetIAPIdForPack(puzzleData.gamePuzzleData.packIDs[selectedIndex]) + "_" + ShopService.IAP_SUFFIX;
 					dispatcher.Dispatch(CommandEvents.SHOW_SHOP_ITEM_COMMAND, itemVO);
 				}
+				Fail();
 				yield break;
 			}
 			Release();
@@ -230,7 +233,8 @@ namespace obnorix.gamescene {
 					try {
 						levelHash = packStateData.levels[i].dataVersion;
 					} catch(Exception) {
-
+						// A level the saved state lacks gets a blank state.
+						packStateData.levels.Add(new LevelStateData());
 					}
 					// Unfinished levels whose puzzle version or letter count changed are reset, so
 					// saved progress never points at changed data; an empty letter list is one no
