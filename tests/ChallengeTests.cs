@@ -108,4 +108,28 @@ public class ChallengeTests : IClassFixture<ShopTests.Server>
         Assert.Contains("YOUR_USER_ID\n120\n15\nTrue\n", run);
         Assert.DoesNotContain("Exception", run);
     }
+
+    [Fact]
+    public void ServerTestHarnessCallsOnErrorWhenARequestFails()
+    {
+        // No server: each request fails as an offline one does, and each tells its caller once.
+        System.Environment.SetEnvironmentVariable("GAME_SERVER", null);
+        var go = new UnityEngine.GameObject("TestServerData");
+        var test = go.AddComponent<TestServerData>();
+        int errors = 0;
+        try
+        {
+            test.CreateGame(null, () => errors++);
+            test.LoadGame("nosuchgame", null, () => errors++);
+            test.LoadHistory(null, () => errors++);
+            test.SendScore("nosuchgame", 120, 15, null, () => errors++);
+            UnityEngine.Engine.RunFor(1);
+            Assert.Equal(4, errors);
+        }
+        finally
+        {
+            UnityEngine.Object.Destroy(go);
+            UnityEngine.Engine.Frame();
+        }
+    }
 }

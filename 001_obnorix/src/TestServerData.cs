@@ -124,6 +124,10 @@ public class TestServerData : MonoBehaviour
 		else
 		{
 			Debug.Log("WWW Error: " + www.error);
+			if (onError != null)
+			{
+				onError();
+			}
 		}
 	}
 
@@ -174,6 +178,10 @@ public class TestServerData : MonoBehaviour
 		else
 		{
 			Debug.Log("WWW Error: " + www.error);
+			if (onError != null)
+			{
+				onError();
+			}
 		}
 	}
 
@@ -207,6 +215,10 @@ public class TestServerData : MonoBehaviour
 		else
 		{
 			Debug.Log("WWW Error: " + www.error);
+			if (onError != null)
+			{
+				onError();
+			}
 		}
 
 	}
@@ -227,6 +239,10 @@ public class TestServerData : MonoBehaviour
 		if (www.isError)
 		{
 			Debug.Log("ERROR: " + www.error);
+			if (onError != null)
+			{
+				onError();
+			}
 		}
 		else
 		{
