@@ -18,10 +18,10 @@ using System.IO;
                         using (StreamReader reader = new StreamReader(response.GetResponseStream()))
                         {
                             char[] cs = new char[80];
-                            reader.Read(cs, 0, cs.Length);
-                            foreach (char ch in cs)
+                            int count = reader.ReadBlock(cs, 0, cs.Length);
+                            for (int i = 0; i < count; i++)
                             {
-                                HtmlText += ch;
+                                HtmlText += cs[i];
                             }
                         }
                     }
