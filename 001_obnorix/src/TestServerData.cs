@@ -129,6 +129,7 @@ public class TestServerData : MonoBehaviour
 				onError();
 			}
 		}
+		www.Dispose();
 	}
 
 	IEnumerator WaitForLoadGameRequest(string gameId, System.Action<MultiplayerGame> onResult, System.Action onError)
@@ -183,6 +184,7 @@ public class TestServerData : MonoBehaviour
 				onError();
 			}
 		}
+		www.Dispose();
 	}
 
 	IEnumerator WaitForLoadHistoryRequest(System.Action<MultiplayerGame[]> onResult, System.Action onError)
@@ -220,6 +222,7 @@ public class TestServerData : MonoBehaviour
 				onError();
 			}
 		}
+		www.Dispose();
 
 	}
 
@@ -279,6 +282,7 @@ public class TestServerData : MonoBehaviour
 				Debug.Log(debugResult);
 			}
 		}
+		www.Dispose();
 	}
 
 	/// <summary>

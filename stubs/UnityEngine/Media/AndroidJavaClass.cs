@@ -14,5 +14,7 @@ namespace UnityEngine
         {
             Console.WriteLine("AndroidJavaClass.CallStatic " + className + "." + methodName + "(" + string.Join(", ", args.Select(a => a ?? "null")) + ")");
         }
+
+        public void Dispose() { }
     }
 }

@@ -37,5 +37,7 @@ namespace UnityEngine.Networking
             });
             return operation;
         }
+
+        public void Dispose() { }
     }
 }

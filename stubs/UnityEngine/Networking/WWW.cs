@@ -27,6 +27,8 @@ namespace UnityEngine
         public string text { get { return Encoding.UTF8.GetString(received); } }
         public override bool keepWaiting { get { return !isDone; } }
 
+        public void Dispose() { }
+
         public void LoadImageIntoTexture(Texture2D texture)
         {
             texture.LoadImage(received);

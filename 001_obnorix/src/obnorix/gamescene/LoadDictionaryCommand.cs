@@ -38,6 +38,7 @@ namespace obnorix.gamescene
                 WWW www = new WWW(dictionaryPath);
                 yield return www;
                 result = www.bytes;
+                www.Dispose();
             }
             else
             {

@@ -115,6 +115,7 @@ namespace obnorix.gamescene
                    
                 
             }
+            www.Dispose();
         }
         private string GetJSONString(Byte[] data)
         {

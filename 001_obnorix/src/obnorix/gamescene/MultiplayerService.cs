@@ -184,6 +184,7 @@ namespace obnorix.gamescene
                     CreateGame(onResult, onError, requestRepeatIndex);
                 }
             }
+            www.Dispose();
         }
 
         IEnumerator WaitForLoadGameRequest(string gameId, Action<MultiplayerGame> onResult, Action<MultiplayerError> onError)
@@ -251,6 +252,7 @@ namespace obnorix.gamescene
                     LoadGame(gameId, onResult, onError, requestRepeatIndex);
                 }
             }
+            www.Dispose();
         }
 
         IEnumerator WaitForLoadHistoryRequest(Action<MultiplayerGame[]> onResult, Action<MultiplayerError> onError)
@@ -330,6 +332,7 @@ namespace obnorix.gamescene
                     LoadHistory(onResult, onError, requestRepeatIndex);
                 }
             }
+            www.Dispose();
         }
 
         IEnumerator WaitForSendScoreRequest(string playerId, string gameId, int playerScore, int wordsFound, Action<MultiplayerGame> onResult, Action<MultiplayerError> onError)
@@ -404,6 +407,7 @@ namespace obnorix.gamescene
                     }
                 }
             }
+            www.Dispose();
         }
 
         private string GetJSONString(Byte[] data)

@@ -100,6 +100,7 @@ namespace obnorix.gamescene
                 unityClass.CallStatic("SetNotification", (int)id, delay, title, message, title,
                     0, 0, 0, "notify_icon_big", "notify_icon_small", bgColor.r * 65536 + bgColor.g * 256 + bgColor.b,
                     (int)executeMode, mainActivityClassName, action);
+                unityClass.Dispose();
             }
         }
 
@@ -109,6 +110,7 @@ namespace obnorix.gamescene
             if (unityClass != null) {
                 unityClass.CallStatic("SetRepeatingNotification", (int)id, delay, title, message, title,
                     timeout, 0, 0, 0, "notify_icon_big", "notify_icon_small", bgColor.r * 65536 + bgColor.g * 256 + bgColor.b, mainActivityClassName, action);
+                unityClass.Dispose();
             }
         }
 
@@ -118,6 +120,7 @@ namespace obnorix.gamescene
             if (unityClass != null)
             {
                 unityClass.CallStatic("CancelAll");
+                unityClass.Dispose();
             }
         }
 

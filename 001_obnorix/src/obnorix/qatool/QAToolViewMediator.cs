@@ -90,6 +90,7 @@ namespace obnorix.qatool
 				yield return www;
 
 				result = www.bytes;
+				www.Dispose();
 				
 			} else {
 				result = File.ReadAllBytes(puzzlePath);
