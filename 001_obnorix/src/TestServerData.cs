@@ -124,7 +124,12 @@ public class TestServerData : MonoBehaviour
 		else
 		{
 			Debug.Log("WWW Error: " + www.error);
+			if (onError != null)
+			{
+				onError();
+			}
 		}
+		www.Dispose();
 	}
 
 	IEnumerator WaitForLoadGameRequest(string gameId, System.Action<MultiplayerGame> onResult, System.Action onError)
@@ -174,7 +179,12 @@ public class TestServerData : MonoBehaviour
 		else
 		{
 			Debug.Log("WWW Error: " + www.error);
+			if (onError != null)
+			{
+				onError();
+			}
 		}
+		www.Dispose();
 	}
 
 	IEnumerator WaitForLoadHistoryRequest(System.Action<MultiplayerGame[]> onResult, System.Action onError)
@@ -207,7 +217,12 @@ public class TestServerData : MonoBehaviour
 		else
 		{
 			Debug.Log("WWW Error: " + www.error);
+			if (onError != null)
+			{
+				onError();
+			}
 		}
+		www.Dispose();
 
 	}
 
@@ -227,6 +242,10 @@ public class TestServerData : MonoBehaviour
 		if (www.isError)
 		{
 			Debug.Log("ERROR: " + www.error);
+			if (onError != null)
+			{
+				onError();
+			}
 		}
 		else
 		{
@@ -263,6 +282,7 @@ public class TestServerData : MonoBehaviour
 				Debug.Log(debugResult);
 			}
 		}
+		www.Dispose();
 	}
 
 	/// <summary>
