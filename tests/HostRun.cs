@@ -32,7 +32,7 @@ public static class HostRun
         return Path.Combine(Root, project, "bin", Config, "net10.0", Path.GetFileName(project) + ".dll");
     }
 
-    public static string Run(string scene, string script, string folder = null, string server = null)
+    public static string Run(string scene, string script, string folder = null, string server = null, string locale = null)
     {
         var psi = new ProcessStartInfo("dotnet", "\"" + Built("host") + "\" " + scene)
         {
@@ -46,6 +46,8 @@ public static class HostRun
             psi.Environment["GAME_SERVER"] = server;
         else
             psi.Environment.Remove("GAME_SERVER");
+        if (locale != null)
+            psi.Environment["LC_ALL"] = locale;
         using var p = Process.Start(psi);
         var err = p.StandardError.ReadToEndAsync();
         var output = p.StandardOutput.ReadToEndAsync();

@@ -100,6 +100,16 @@ public class PuzzlePlayTests
     }
 
     [Fact]
+    public void TheLibraryIsBuiltOnAPhoneThatWritesDecimalsWithAComma()
+    {
+        // The packs' colours are written "0.17,0.39,0.85" whatever the phone's language.
+        var run = HostRun.Run("game", "wait 15; show " + Items + "#1/title", locale: "fr_FR.UTF-8");
+        Assert.DoesNotContain("Exception", run);
+        Assert.Contains("Animator.SetTrigger menuAnimator HideLoading", run);
+        Assert.Contains("title (0, 0) \"MURDER AT THE MANOR\"", run);
+    }
+
+    [Fact]
     public void ThePhonesBackKeyLeavesTheLibraryAndTheChallengeScreen()
     {
         var folder = HostRun.NewFolder();

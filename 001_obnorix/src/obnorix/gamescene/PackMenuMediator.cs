@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using SerializedData;
 using strange.extensions.dispatcher.eventdispatcher.api;
 using strange.extensions.mediation.api;
@@ -285,7 +286,7 @@ namespace obnorix.gamescene
 		}
 
 		/// <summary>
-		/// Pack colours are stored as "r,g,b" floats, parsed with the current culture. Pack 0 is
+		/// Pack colours are stored as "r,g,b" floats, parsed with the invariant culture. Pack 0 is
 		/// always unlocked and purchased, and any index below ShopService.FREE_PACKS counts as
 		/// purchased.
 		/// </summary>
@@ -296,7 +297,7 @@ namespace obnorix.gamescene
 			packVO.index = index;
 			packVO.description = puzzleData.gamePuzzleData.packDescriptions[packID];
 			string[] packColorDefinition = puzzleData.gamePuzzleData.packColors[packID].Split(',');
-			packVO.packColor = new Color(float.Parse(packColorDefinition[0]), float.Parse(packColorDefinition[1]), float.Parse(packColorDefinition[2]), 1.0f);
+			packVO.packColor = new Color(float.Parse(packColorDefinition[0], CultureInfo.InvariantCulture), float.Parse(packColorDefinition[1], CultureInfo.InvariantCulture), float.Parse(packColorDefinition[2], CultureInfo.InvariantCulture), 1.0f);
 			packVO.title = puzzleData.gamePuzzleData.packTitles[packID];
 			packVO.locked = (index == 0) ? false : puzzleData.IsPackLocked(index);
 			packVO.totalLevels = puzzleData.gamePuzzleData.totalLevels[packID];
