@@ -116,21 +116,21 @@ namespace obnorix.gamescene
 		void HandleRateGame()
 		{
 			Animator anim = view.GetComponent<Animator> () as Animator;
-			// When the Animator is not initialised, the method calls itself again at once with no
-			// frame wait. It keeps recursing until isInitialized turns true.
+			// When the Animator is not initialised, the method runs again 0.1 s later, until
+			// isInitialized turns true.
 			if (anim.isInitialized) {
 				UserData.SetValue(UserData.RATE_US, true);
 				Application.OpenURL("https://play.google.com/store/apps/details?id=com.example.wordgame");
 				view.overlayBg.gameObject.SetActive(false);
 				anim.SetTrigger("AnimateHide");
 			} else {
-				HandleRateGame();
+				GameRoot.DelayAndCall(0.1f, () => { HandleRateGame(); } );
 			}
 		}
 
 		/// <summary>
 		/// Closes an open panel when a multiplayer result action arrives. It uses the same
-		/// retry-by-recursion as HandleRateGame.
+		/// 0.1 s retry as HandleRateGame.
 		/// </summary>
 		void HandleGrowlAction()
 		{
@@ -144,7 +144,7 @@ namespace obnorix.gamescene
 				}
 				else
 				{
-					HandleGrowlAction();
+					GameRoot.DelayAndCall(0.1f, () => { HandleGrowlAction(); } );
 				}
 			}
 		}
@@ -188,14 +188,16 @@ namespace obnorix.gamescene
 		public override void OnRemove()
 		{
 			Debug.Log("Settings Mediator OnRemove");
-			// The toggle listeners and the growl listener stay attached after removal.
 			dispatcher.RemoveListener(GameEvents.SHOW_MAIN_MENU, HandleOnInit);
 			dispatcher.RemoveListener(TransitionEvents.SHOW_SETTINGS, HandleShowSettings);
+			dispatcher.RemoveListener(GameEvents.MULTIPLAYER_RESULT_GROWL_ACTION, HandleGrowlAction);
 
 			view.backButton.sigPressed.RemoveListener(HandleGoBack);
 			view.rateGame.sigPressed.RemoveListener(HandleRateGame);
 			view.restorePurchase.sigPressed.RemoveListener(HandleRestorePurchase);
 			view.shareArrow.sigPressed.RemoveListener(HandleShareGame);
+			view.sfxToggle.sigSelect.RemoveListener(HandleSFXToggle);
+			view.musicToggle.sigSelect.RemoveListener(HandleMusicToggle);
 		}
 	}
 }
