@@ -361,17 +361,25 @@ namespace obnorix.gamescene
 
 		public override void OnRemove() {
 			dispatcher.RemoveListener(GameEvents.BUILD_GRID, HandleReset);
-			dispatcher.RemoveListener(CommandEvents.START_LEVEL_COMMAND, HandleNewLevel);
+			dispatcher.RemoveListener(CommandEvents.SHOW_DETECTIVE_COMMAND, HandleNewLevel);
 			dispatcher.RemoveListener(GameEvents.SHOW_MAIN_MENU, HandleGameLoaded);
 			dispatcher.RemoveListener(GameEvents.END_PACK, HandlePackEnded);
 			dispatcher.RemoveListener(OverlayEvents.HIDE_OVERLAYS, HandleHideOverlays);
 			dispatcher.RemoveListener(OverlayEvents.SHOW_RATE_US, HandleShowRateUs);
 			dispatcher.RemoveListener(OverlayEvents.SHOW_PROMPT, HandleShowPrompt);
 			dispatcher.RemoveListener(OverlayEvents.SHOW_ALERT, HandleShowAlert);
+			dispatcher.RemoveListener(TransitionEvents.GO_BACK_TO_MAIN_MENU, HandleHideOverlays);
+			dispatcher.RemoveListener(OverlayEvents.SHOW_GET_READY, HandleShowGetReady);
+			dispatcher.RemoveListener(OverlayEvents.SHOW_TIMES_UP, HandleTimesUp);
+			dispatcher.RemoveListener(OverlayEvents.HIDE_TIMES_UP, HandleHideTimesUp);
+			dispatcher.RemoveListener(OverlayEvents.KILL_TIMES_UP, HandleKillTimesUp);
 			view.sigClosePopup.RemoveListener(HandleClosePopup);
 			view.rateView.rateButton.sigPressed.RemoveListener(HandleRateUs);
 			view.rateView.laterButton.sigPressed.RemoveListener(HandleRateUsLater);
 			view.rateView.neverButton.sigPressed.RemoveListener(HandleRateUsNever);
+			view.warnView.sigCloseOverlay.RemoveListener(CloseAlert);
+			view.promptView.sigCloseOverlay.RemoveListener(ClosePrompt);
+			view.notificationView.sigCloseOverlay.RemoveListener(CloseNotification);
 			Debug.Log("PopUp Mediator OnRemove");
 		}
 	}
