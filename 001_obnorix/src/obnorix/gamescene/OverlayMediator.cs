@@ -228,6 +228,7 @@ namespace obnorix.gamescene
 		/// Skips the timed waits and goes straight to the result screen.
 		/// </summary>
 		private void HandleKillTimesUp () {
+			StopAllCoroutines();
 			if ( GameData.MULTIPLAYER_GAME_MODE == MultiplayerGameMode.REAL_TIME ) {
 				view.shareGameOverlay.SetActive(false);
 			} else {
