@@ -52,9 +52,10 @@ namespace obnorix.gamescene
 
         private void HandleLoadDeviceToken()
         {
-            // The handlers are added on every call, and RequestToken runs on every SHOW_MAIN_MENU,
-            // so each main-menu visit adds them again and one message can be handled more than
-            // once.
+            // RequestToken runs on every SHOW_MAIN_MENU, so the handlers are removed before they
+            // are added, and each message is handled once.
+            FirebaseMessaging.TokenReceived -= OnTokenReceived;
+            FirebaseMessaging.MessageReceived -= OnMessageReceived;
             FirebaseMessaging.TokenReceived += OnTokenReceived;
             FirebaseMessaging.MessageReceived += OnMessageReceived;
 			view.CreateNotifications();
