@@ -84,7 +84,7 @@ namespace obnorix.gamescene
 						confetti.transform.SetParent(this.transform, false);
 						confetti.transform.position = item.bookCover.transform.position;
 						confetti.gameObject.SetActive(true);
-						GameObject.Destroy(confetti, 3.0f);
+						GameObject.Destroy(confetti.gameObject, 3.0f);
 						break;
 					}
 				}
@@ -322,12 +322,16 @@ namespace obnorix.gamescene
 			Debug.Log("Pack Menu Mediator OnRemove");
 			dispatcher.RemoveListener(TransitionEvents.SHOW_PACK_MENU_FROM_LEVEL_MENU, HandleShowBackPackMenu);
 			dispatcher.RemoveListener(TransitionEvents.SHOW_PACK_MENU_FROM_MAIN_MENU, HandleShowPackMenu);
+			dispatcher.RemoveListener(TransitionEvents.JUMP_TO_FIRST_PUZZLE_FROM_MAIN_MENU, HandleJumpToGame);
+			dispatcher.RemoveListener(TransitionEvents.JUMP_TO_DAILY_PUZZLE_FROM_MAIN_MENU, HandleJumpToDailyPuzzle);
 			dispatcher.RemoveListener(TransitionEvents.HIDE_PACK_MENU_TO_LEVEL_MENU, HandleShowLevelMenu);
 			dispatcher.RemoveListener(TransitionEvents.HIDE_PACK_MENU_TO_MAIN_MENU, HandleShowMainMenu);
+			dispatcher.RemoveListener(TransitionEvents.HIDE_PACK_MENU, HandleResetPackMenu);
 			dispatcher.RemoveListener(GameEvents.OPEN_NEW_PACK, HandleOpenNewPack);
 			dispatcher.RemoveListener(GameEvents.PREBUILD_PACK_MENU, HandleBuildPack);
 			dispatcher.RemoveListener(GameEvents.SHOW_PURCHASED_PACK, HandlePurchase);
 			dispatcher.RemoveListener(CommandEvents.SELECT_PACK_COMMAND+EventCommand.DONE, HandleShowPack);
+			dispatcher.RemoveListener(InputEvents.HANDLE_OS_BACK, HandleGoBack);
 			view.sigSelectPack.RemoveListener ( HandleSelectPack );	
 			view.backButton.sigPressed.RemoveListener(HandleGoBack);	
 			view.sigRefresh.RemoveListener(RefreshMenu);
