@@ -138,8 +138,8 @@ namespace obnorix.gamescene {
         }
 
         /// <summary>
-        /// Needs motd to be set when it starts. On a download error nothing is shown and motd is
-        /// kept.
+        /// Needs motd to be set when it starts. On a download error nothing is shown, the texture
+        /// is released and motd is kept.
         /// </summary>
         private IEnumerator DownloadImg() {
             Texture2D texture = new Texture2D (1, 1);
@@ -158,6 +158,8 @@ namespace obnorix.gamescene {
                 view.motd.sprite = image;
 
                 view.viewObjectContainer.SetActive(true);
+            } else {
+                Destroy(texture);
             }
         }
 
@@ -186,6 +188,9 @@ namespace obnorix.gamescene {
 
         public override void OnRemove() {
 
+            dispatcher.RemoveListener (GameEvents.SHOW_LOADED_MOTD, HandleLoadedMOTD);
+            dispatcher.RemoveListener (GameEvents.CHECK_MOTD_DISPLAY_CONDITION, HandleShowMOTD);
+            dispatcher.RemoveListener (GameEvents.TEST_MOTD, HandleShowMOTDTest);
 
             view.actionButton.sigPressed.RemoveListener(HandleMOTDAction);
             view.backButton.sigPressed.RemoveListener (HandleCloseMOTD);
