@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using SerializedData;
 using strange.extensions.dispatcher.eventdispatcher.api;
 using strange.extensions.mediation.api;
@@ -83,7 +84,7 @@ namespace obnorix.gamescene
 						confetti.transform.SetParent(this.transform, false);
 						confetti.transform.position = item.bookCover.transform.position;
 						confetti.gameObject.SetActive(true);
-						GameObject.Destroy(confetti, 3.0f);
+						GameObject.Destroy(confetti.gameObject, 3.0f);
 						break;
 					}
 				}
@@ -285,7 +286,7 @@ namespace obnorix.gamescene
 		}
 
 		/// <summary>
-		/// Pack colours are stored as "r,g,b" floats, parsed with the current culture. Pack 0 is
+		/// Pack colours are stored as "r,g,b" floats, parsed with the invariant culture. Pack 0 is
 		/// always unlocked and purchased, and any index below ShopService.FREE_PACKS counts as
 		/// purchased.
 		/// </summary>
@@ -296,7 +297,7 @@ namespace obnorix.gamescene
 			packVO.index = index;
 			packVO.description = puzzleData.gamePuzzleData.packDescriptions[packID];
 			string[] packColorDefinition = puzzleData.gamePuzzleData.packColors[packID].Split(',');
-			packVO.packColor = new Color(float.Parse(packColorDefinition[0]), float.Parse(packColorDefinition[1]), float.Parse(packColorDefinition[2]), 1.0f);
+			packVO.packColor = new Color(float.Parse(packColorDefinition[0], CultureInfo.InvariantCulture), float.Parse(packColorDefinition[1], CultureInfo.InvariantCulture), float.Parse(packColorDefinition[2], CultureInfo.InvariantCulture), 1.0f);
 			packVO.title = puzzleData.gamePuzzleData.packTitles[packID];
 			packVO.locked = (index == 0) ? false : puzzleData.IsPackLocked(index);
 			packVO.totalLevels = puzzleData.gamePuzzleData.totalLevels[packID];
@@ -321,12 +322,16 @@ namespace obnorix.gamescene
 			Debug.Log("Pack Menu Mediator OnRemove");
 			dispatcher.RemoveListener(TransitionEvents.SHOW_PACK_MENU_FROM_LEVEL_MENU, HandleShowBackPackMenu);
 			dispatcher.RemoveListener(TransitionEvents.SHOW_PACK_MENU_FROM_MAIN_MENU, HandleShowPackMenu);
+			dispatcher.RemoveListener(TransitionEvents.JUMP_TO_FIRST_PUZZLE_FROM_MAIN_MENU, HandleJumpToGame);
+			dispatcher.RemoveListener(TransitionEvents.JUMP_TO_DAILY_PUZZLE_FROM_MAIN_MENU, HandleJumpToDailyPuzzle);
 			dispatcher.RemoveListener(TransitionEvents.HIDE_PACK_MENU_TO_LEVEL_MENU, HandleShowLevelMenu);
 			dispatcher.RemoveListener(TransitionEvents.HIDE_PACK_MENU_TO_MAIN_MENU, HandleShowMainMenu);
+			dispatcher.RemoveListener(TransitionEvents.HIDE_PACK_MENU, HandleResetPackMenu);
 			dispatcher.RemoveListener(GameEvents.OPEN_NEW_PACK, HandleOpenNewPack);
 			dispatcher.RemoveListener(GameEvents.PREBUILD_PACK_MENU, HandleBuildPack);
 			dispatcher.RemoveListener(GameEvents.SHOW_PURCHASED_PACK, HandlePurchase);
 			dispatcher.RemoveListener(CommandEvents.SELECT_PACK_COMMAND+EventCommand.DONE, HandleShowPack);
+			dispatcher.RemoveListener(InputEvents.HANDLE_OS_BACK, HandleGoBack);
 			view.sigSelectPack.RemoveListener ( HandleSelectPack );	
 			view.backButton.sigPressed.RemoveListener(HandleGoBack);	
 			view.sigRefresh.RemoveListener(RefreshMenu);
