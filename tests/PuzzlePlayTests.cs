@@ -140,6 +140,21 @@ public class PuzzlePlayTests
     }
 
     [Fact]
+    public void TheLevelEndPopupClosesOnceBesideAStarPopup()
+    {
+        const string Popup = "GameRoot/TopBarView/wordCountPopup";
+        const string End = "GameRoot/GameView/levelNumber";
+        // A star popup (TopBarMediator's call) still sliding in as the level ends: the level end runs once, to puzzle 2.
+        var crossed = HostRun.Run("game", Play + Taps + "drag 0 0 1 1 0 1; wait 0.5; call " + Popup + " ShowData 1 1 false false false; wait 15; show " + End);
+        Assert.Equal(1, Regex.Matches(crossed, "ShowEndLevel").Count);
+        Assert.Contains("levelNumber (0, 0) \"Puzzle 2\"", After(crossed, "show " + End));
+        // A star popup turned away while the level-end popup shows: the level end still goes on.
+        var turnedAway = HostRun.Run("game", Play + Taps + "drag 0 0 1 1 0 1; wait 2.5; call " + Popup + " ShowData 2 1 false false false; wait 15; show " + End);
+        Assert.Contains("levelNumber (0, 0) \"Puzzle 2\"", After(turnedAway, "show " + End));
+        Assert.DoesNotContain("Exception", crossed + turnedAway);
+    }
+
+    [Fact]
     public void BackFromALevelMenuOpenedFromTheLibrary()
     {
         var folder = HostRun.NewFolder();

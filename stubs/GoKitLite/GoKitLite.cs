@@ -1,5 +1,6 @@
 // Stand-in for Prime31's GoKitLite (no engine here): scale and local-position tweens advanced on the engine loop.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Prime31.GoKitLite
@@ -27,8 +28,24 @@ namespace Prime31.GoKitLite
             return new Tween(transform, duration, targetPosition, isRelative, () => transform.localPosition, v => transform.localPosition = v);
         }
 
+        /// <summary>Stops the live tween with this id, first setting its end value and calling its handler if asked; false if none.</summary>
+        public bool stopTween(int id, bool bringToCompletion)
+        {
+            Tween tween = Tween.live.Find(t => t.id == id);
+            if (tween == null)
+                return false;
+            Tween.live.Remove(tween);
+            if (bringToCompletion)
+                tween.Complete();
+            return true;
+        }
+
         public class Tween
         {
+            internal static readonly List<Tween> live = new List<Tween>();
+            static int lastId;
+
+            public readonly int id = ++lastId;
             readonly Transform transform;
             readonly float duration;
             readonly Vector3 target;
@@ -39,6 +56,7 @@ namespace Prime31.GoKitLite
             float delay;
             Action<Transform> onComplete;
             Vector3 start, end;
+            bool begun;
 
             internal Tween(Transform transform, float duration, Vector3 target, bool isRelative, Func<Vector3> get, Action<Vector3> set)
             {
@@ -48,7 +66,8 @@ namespace Prime31.GoKitLite
                 this.isRelative = isRelative;
                 this.get = get;
                 this.set = set;
-                Engine.Tween(() => transform == null, () => delay, Begin, Play);
+                live.Add(this);
+                Engine.Tween(() => !live.Contains(this) || transform == null && live.Remove(this), () => delay, Begin, Play);
             }
 
             public Tween setEaseType(EaseType easeType)
@@ -71,6 +90,7 @@ namespace Prime31.GoKitLite
 
             void Begin()
             {
+                begun = true;
                 start = get();
                 end = isRelative ? start + target : target;
             }
@@ -81,9 +101,17 @@ namespace Prime31.GoKitLite
                 set(start + (end - start) * Ease(t));
                 if (t < 1f)
                     return false;
+                live.Remove(this);
                 if (onComplete != null)
                     onComplete(transform);
                 return true;
+            }
+
+            internal void Complete()
+            {
+                if (!begun)
+                    Begin();
+                Play(duration);
             }
 
             float Ease(float t)

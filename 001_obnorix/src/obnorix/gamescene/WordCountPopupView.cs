@@ -42,7 +42,7 @@ namespace obnorix.gamescene {
         private bool diamondRating;
         public static float visibleTime = 2.5f;
         private bool animating;
-        private GoKitLite.Tween tweenIn, tweenOut;
+        private int tweenIn, tweenOut;
         private bool endLevel;
 
         public void Reset()
@@ -68,9 +68,6 @@ namespace obnorix.gamescene {
                 StopCoroutine("DelayAndSignalDiamond");
                 StartCoroutine("DelayAndSignalDiamond");
             }
-            // Set before the rejection check, so a rejected call still decides whether the running
-            // popup sends the closed signal.
-            this.endLevel = endLevel;
             if (animating && viewGameObject.activeSelf)
             {
                 if (!endLevel)
@@ -79,7 +76,14 @@ namespace obnorix.gamescene {
                         return false;
                 }
                 animating = false;
+                // The running popup's slides are stopped, so their completion neither hides this
+                // one nor sends its closed signal.
+                GoKitLite.instance.stopTween(tweenIn, false);
+                GoKitLite.instance.stopTween(tweenOut, false);
             }
+            // Set after the rejection check, so a rejected call leaves the running popup's closed
+            // signal as it was.
+            this.endLevel = endLevel;
 
             // Exactly one header ends up active, and diamond wins over levelResult. TweenIn reads
             // levelResultHeader to pick the stop height.
@@ -159,7 +163,7 @@ namespace obnorix.gamescene {
                 inY = starRatingInY;
             }
             // The slide and its sound both start after 0.5 s, and the slide takes 0.3 s.
-            GoKitLite.instance.localPositionTo(transform, 0.3f, new Vector2(0, inY), false).setEaseType(EaseType.BackOut).setDelay(0.5f).setCompletionHandler(OnTweenInDone);
+            tweenIn = GoKitLite.instance.localPositionTo(transform, 0.3f, new Vector2(0, inY), false).setEaseType(EaseType.BackOut).setDelay(0.5f).setCompletionHandler(OnTweenInDone).id;
             GameRoot.DelayAndCall(0.5f, () =>
             {
                 SoundsManagerView.Instance.PlayRatingPopupIn();
@@ -175,7 +179,7 @@ namespace obnorix.gamescene {
             {
                 delay = levelResultHeader.activeSelf ? visibleTime : visibleTime * 0.5f;
             }
-            GoKitLite.instance.localPositionTo(transform, 0.3f, new Vector2(0, outY), false).setEaseType(EaseType.BackIn).setDelay(delay).setCompletionHandler(OnTweenOutDone);
+            tweenOut = GoKitLite.instance.localPositionTo(transform, 0.3f, new Vector2(0, outY), false).setEaseType(EaseType.BackIn).setDelay(delay).setCompletionHandler(OnTweenOutDone).id;
             GameRoot.DelayAndCall(delay, () =>
             {
                 SoundsManagerView.Instance.PlayRatingPopupOut();
