@@ -1,6 +1,9 @@
 using System.Net.Http;
 using System.Text;
 using System.Text.RegularExpressions;
+using obnorix.gamescene;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Challenge mode (J10), the message of the day (J11) and the server test harness (J19).</summary>
@@ -47,6 +50,30 @@ public class ChallengeTests : IClassFixture<ShopTests.Server>
         Assert.Contains("growl (0, 0)\n  growlPlayer1Score (0, 0) \"" + ownerScore + "\"", back);
         Assert.Contains("growlPlayer2Score (0, 0) \"" + friendScore + "\"", back);
         Assert.DoesNotContain("Exception", played + friend + back);
+    }
+
+    [Fact]
+    public void TheTimerBlinkSpeedsUpOnlyInTheLastSecondsOfARound()
+    {
+        var go = new GameObject("MultiplayerManager");
+        go.SetActive(false);
+        var view = go.AddComponent<MultiplayerView>();
+        view.timerBgAnimator = new GameObject("timerBgAnimator").AddComponent<Animator>();
+        view.multiplayer_timer = new GameObject("multiplayer_timer").AddComponent<Text>();
+        go.SetActive(true);
+        // A 12-second round runs out: the blink sped up in its last ten seconds, the end is at normal speed.
+        Engine.RunOnLoop(() => view.StartTimer(12));
+        Engine.RunFor(8);
+        Assert.True(view.timerBgAnimator.speed > 1f);
+        Engine.RunFor(5);
+        Assert.Equal(1f, view.timerBgAnimator.speed);
+        // The next round, killed while blinking: normal speed again.
+        Engine.RunOnLoop(() => view.StartTimer(12));
+        Engine.RunFor(8);
+        Engine.RunOnLoop(view.Reset);
+        Assert.Equal(1f, view.timerBgAnimator.speed);
+        Object.Destroy(go);
+        Engine.Frame();
     }
 
     [Fact]

@@ -69,6 +69,7 @@ namespace obnorix.gamescene
             timerBgAnimator.SetTrigger("ShowDefault");
             blinking = false;
             StopCoroutine("Blink");
+            timerBgAnimator.speed = 1f;
 		}
 
         public void StartTimer(int total)
@@ -97,8 +98,8 @@ namespace obnorix.gamescene
             while (true)
             {
                 yield return new WaitForSeconds(delay);
-                // Speeds the timer blink up by 0.25 every 2 seconds until Reset or time-out; Reset
-                // doesn't restore the speed.
+                // Speeds the timer blink up by 0.25 every 2 seconds until Reset or time-out, which
+                // restore the speed.
                 timerBgAnimator.speed += 0.25f;
             }
         }
@@ -127,6 +128,7 @@ namespace obnorix.gamescene
                     timerBgAnimator.SetTrigger("ShowEnd");
                     blinking = false;
                     StopCoroutine("Blink");
+                    timerBgAnimator.speed = 1f;
                     countTime = false;
                     sigMultiplayerTimerComplete.Dispatch();
                     cTime = 0;
