@@ -139,7 +139,7 @@ namespace obnorix.gamescene
                 if (cTime == GAME_TIME)
                 {
                     int newtime = GAME_TIME / 60;
-                    multiplayer_timer.text = newtime + ":00";
+                    multiplayer_timer.text = newtime + ":" + (GAME_TIME % 60).ToString("00");
                     return;
                 } else if (cTime > 59)
                 {
