@@ -1,5 +1,8 @@
 using System.Linq;
 using System.Text.RegularExpressions;
+using obnorix;
+using obnorix.gamescene;
+using UnityEngine;
 using Xunit;
 
 public class PuzzlePlayTests
@@ -173,6 +176,27 @@ public class PuzzlePlayTests
         Assert.Contains("AudioSource.Play tutorialBubbleSound", sounds);
         Assert.Contains("AudioSource.Play genericTileSelectSounds[0]", sounds);
         Assert.Contains("AudioSource.Play puzzleSolved[0]", sounds);
+    }
+
+    [Fact]
+    public void MusicFadedOutForAPuzzleComesBackAtFullVolume()
+    {
+        GameData.MUTE_MUSIC = false;
+        var go = new GameObject("SoundsManagerView");
+        go.SetActive(false);
+        var sounds = go.AddComponent<SoundsManagerView>();
+        sounds.sourceBg = new GameObject("sourceBg").AddComponent<AudioSource>();
+        go.SetActive(true);
+        Engine.RunOnLoop(sounds.StopBG);
+        Engine.RunFor(5);
+        Assert.True(sounds.sourceBg.volume <= 0.1f);
+        // The settings' music toggle turned on again.
+        Engine.RunOnLoop(sounds.StartBG);
+        Assert.Equal(1f, sounds.sourceBg.volume);
+        Assert.False(sounds.sourceBg.mute);
+        Object.Destroy(go);
+        SoundsManagerView.Kill();
+        Engine.Frame();
     }
 
     [Fact]

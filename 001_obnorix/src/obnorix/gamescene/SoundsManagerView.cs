@@ -293,6 +293,8 @@ namespace obnorix.gamescene {
 	public void StartBG() {
 		StopCoroutine("FadeAudio");
 		if(!GameData.MUTE_MUSIC) {
+			audioVolume = 1.0f;
+			sourceBg.volume = audioVolume;
 			sourceBg.mute = false;
 			sourceBg.Play();
 		}
