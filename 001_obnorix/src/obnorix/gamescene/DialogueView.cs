@@ -40,18 +40,20 @@ namespace obnorix.gamescene
 		public void SetData(TutorialBubbleAction bubble, Vector2 position, POINTER pointerPosition = POINTER.BOTTOM)
 		{
 			prompt.SetActive(false);
-			// Only text before the first [WORD] is kept before the uppercased word is appended.
-			// The bubble's own message is overwritten, so later calls with it find no placeholder.
+			// The first [WORD] is replaced by the uppercased word in the shown text only; the
+			// bubble's own message keeps its placeholder for later calls.
+			string message = bubble.message;
 			if (bubble.message.LastIndexOf("[WORD]") > -1) 
 			{
 				extraParam = true;
 				var newText = new StringBuilder();
 				newText.Append(bubble.message.Substring(0,bubble.message.IndexOf("[WORD]")));
 				newText.Append(TutorialView.repeated_word.ToUpper());
-				bubble.message = newText.ToString();
+				newText.Append(bubble.message.Substring(bubble.message.IndexOf("[WORD]") + "[WORD]".Length));
+				message = newText.ToString();
 			}
 			this.pointerPosition = pointerPosition;
-			msg.text = bubble.message;
+			msg.text = message;
 			this.position = position;
 			this.data = bubble;
 
