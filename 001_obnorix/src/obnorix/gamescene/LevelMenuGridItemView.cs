@@ -79,6 +79,7 @@ namespace obnorix.gamescene
 			detective.SetActive (false);
 			bubble.SetActive (false);
 			diamonds.SetActive (false);
+			starsContainer.SetActive (false);
 			completeIcon.gameObject.SetActive (false);
 			numLabel.text = string.Empty; 
 			numCluesLabel.text = string.Empty; 
