@@ -52,7 +52,7 @@ namespace obnorix.gamescene {
 		public void RefreshMenu(int total, int lastUnlocked) {
 			lastUnlocked-=1;
 			if(lastUnlocked < 0) lastUnlocked = 0;
-			if(lastUnlocked > total-1) lastUnlocked = 0;
+			if(lastUnlocked > total-1) lastUnlocked = total-1;
 			if(lastUnlocked > total-4) lastUnlocked = total;
 			var normalize = 1f - ((float)lastUnlocked*1f/(float)total);
 			scrollRect.verticalNormalizedPosition = normalize;
