@@ -45,6 +45,10 @@ namespace UnityEngine
             foreach (var c in coroutines.Where(c => c.MethodName == methodName).ToArray())
                 c.Stop();
         }
+        public void StopCoroutine(Coroutine routine)
+        {
+            routine.Stop();
+        }
         public void StopAllCoroutines()
         {
             foreach (var c in coroutines.ToArray())

@@ -44,6 +44,7 @@ namespace obnorix.gamescene
 
 		DialogueView currentDialogue;
 		TutorialPopupAction currentPopup;
+		Coroutine setPopupActive;
 
 		public void KillTutorial()
 		{
@@ -102,9 +103,8 @@ namespace obnorix.gamescene
 			// The popup is shown at once but marked visible only 2.5s later, by
 			// DelayAndSetPopupActive.
 			popup.visible = false;
-			StartCoroutine(DelayAndSetPopupActive(popup));
-			// The delay coroutine is not cancelled if the popup is removed or replaced, so it can
-			// still set visible on a popup that is no longer current.
+			// RemovePopup stops the delay coroutine if the popup is removed or replaced first.
+			setPopupActive = StartCoroutine(DelayAndSetPopupActive(popup));
 			currentPopup = popup;
 			currentPopup.popup.SetActive(true);
 		}
@@ -125,6 +125,7 @@ namespace obnorix.gamescene
 		{
 			if (currentPopup != null)
 			{
+				if (setPopupActive != null) StopCoroutine(setPopupActive);
 				currentPopup.visible = false;
 				currentPopup.popup.SetActive(false);
 				currentPopup = null;
