@@ -44,7 +44,7 @@ namespace obnorix.gamescene
 
 		DialogueView currentDialogue;
 		TutorialPopupAction currentPopup;
-		Coroutine setPopupActive;
+		Coroutine showBubble, setPopupActive;
 
 		public void KillTutorial()
 		{
@@ -89,7 +89,7 @@ namespace obnorix.gamescene
 
 			// Coroutines cannot start on an inactive object. In that case the bubble is created
 			// but not shown here.
-			if (gameObject.activeSelf) StartCoroutine(DelayAndShowBubble(waitTime));
+			if (gameObject.activeSelf) showBubble = StartCoroutine(DelayAndShowBubble(waitTime));
 		}
 
 		public void ShowPopup(TutorialPopupAction popup)
@@ -110,13 +110,14 @@ namespace obnorix.gamescene
 		}
 
 		/// <summary>
-		/// Hides the bubble but keeps it as current, so a later ShowDialogue hides it again with
-		/// the shorter delay.
+		/// Hides the bubble and stops its pending show, but keeps it as current, so a later
+		/// ShowDialogue hides it again with the shorter delay.
 		/// </summary>
 		public void RemoveDialogue()
 		{
 			if (currentDialogue != null)
 			{
+				if (showBubble != null) StopCoroutine(showBubble);
 				currentDialogue.Hide();
 			}
 		}
