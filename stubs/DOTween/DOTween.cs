@@ -17,6 +17,18 @@ namespace DG.Tweening
 
         public static void KillAll() { live.Clear(); }
 
+        /// <summary>Plays the target's live tweens to their end, their callbacks called; how many there were.</summary>
+        internal static int Complete(Object target)
+        {
+            var done = live.FindAll(tween => tween.Target == target);
+            foreach (var tween in done)
+            {
+                live.Remove(tween);
+                tween.Complete();
+            }
+            return done.Count;
+        }
+
         internal static void Add(Tween tween)
         {
             live.Add(tween);

@@ -14,6 +14,11 @@ namespace DG.Tweening
                 endValue, duration, (a, b, t) => a + (b - a) * t);
         }
 
+        public static int DOComplete(this Component target)
+        {
+            return DOTween.Complete(target);
+        }
+
         public static TweenerCore<Color, Color, ColorOptions> DOColor(this Image target, Color endValue, float duration)
         {
             return new TweenerCore<Color, Color, ColorOptions>(target, () => target.color, c => target.color = c,

@@ -24,6 +24,7 @@ namespace DG.Tweening
         internal LoopType loopType;
         internal Ease ease = Ease.OutQuad;
         internal TweenCallback onStart, onComplete;
+        bool started;
 
         internal abstract Object Target { get; }
         internal abstract void Begin();
@@ -31,6 +32,7 @@ namespace DG.Tweening
 
         internal void Start()
         {
+            started = true;
             Begin();
             if (onStart != null)
                 onStart();
@@ -47,6 +49,13 @@ namespace DG.Tweening
             if (done && onComplete != null)
                 onComplete();
             return done;
+        }
+
+        internal void Complete()
+        {
+            if (!started)
+                Start();
+            Play(duration * loops);
         }
 
         float Eased(float t)

@@ -265,6 +265,8 @@ namespace obnorix.gamescene
 		
 		private void HandleButtonSelect ()
 		{
+			// A press still animating is finished first, so each press scales from the full size.
+			container.transform.DOComplete ();
 			Vector3 vector = container.transform.localScale;
 			vector *= 0.95f;
 			// A 0.95 press-in yoyo over two loops; the level is chosen only after the card returns
