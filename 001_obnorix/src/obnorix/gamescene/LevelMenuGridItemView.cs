@@ -79,6 +79,7 @@ namespace obnorix.gamescene
 			detective.SetActive (false);
 			bubble.SetActive (false);
 			diamonds.SetActive (false);
+			starsContainer.SetActive (false);
 			completeIcon.gameObject.SetActive (false);
 			numLabel.text = string.Empty; 
 			numCluesLabel.text = string.Empty; 
@@ -264,6 +265,8 @@ namespace obnorix.gamescene
 		
 		private void HandleButtonSelect ()
 		{
+			// A press still animating is finished first, so each press scales from the full size.
+			container.transform.DOComplete ();
 			Vector3 vector = container.transform.localScale;
 			vector *= 0.95f;
 			// A 0.95 press-in yoyo over two loops; the level is chosen only after the card returns

@@ -44,6 +44,7 @@ namespace obnorix.gamescene
 
 		DialogueView currentDialogue;
 		TutorialPopupAction currentPopup;
+		Coroutine showBubble, setPopupActive;
 
 		public void KillTutorial()
 		{
@@ -88,7 +89,7 @@ namespace obnorix.gamescene
 
 			// Coroutines cannot start on an inactive object. In that case the bubble is created
 			// but not shown here.
-			if (gameObject.activeSelf) StartCoroutine(DelayAndShowBubble(waitTime));
+			if (gameObject.activeSelf) showBubble = StartCoroutine(DelayAndShowBubble(waitTime));
 		}
 
 		public void ShowPopup(TutorialPopupAction popup)
@@ -102,21 +103,21 @@ namespace obnorix.gamescene
 			// The popup is shown at once but marked visible only 2.5s later, by
 			// DelayAndSetPopupActive.
 			popup.visible = false;
-			StartCoroutine(DelayAndSetPopupActive(popup));
-			// The delay coroutine is not cancelled if the popup is removed or replaced, so it can
-			// still set visible on a popup that is no longer current.
+			// RemovePopup stops the delay coroutine if the popup is removed or replaced first.
+			setPopupActive = StartCoroutine(DelayAndSetPopupActive(popup));
 			currentPopup = popup;
 			currentPopup.popup.SetActive(true);
 		}
 
 		/// <summary>
-		/// Hides the bubble but keeps it as current, so a later ShowDialogue hides it again with
-		/// the shorter delay.
+		/// Hides the bubble and stops its pending show, but keeps it as current, so a later
+		/// ShowDialogue hides it again with the shorter delay.
 		/// </summary>
 		public void RemoveDialogue()
 		{
 			if (currentDialogue != null)
 			{
+				if (showBubble != null) StopCoroutine(showBubble);
 				currentDialogue.Hide();
 			}
 		}
@@ -125,6 +126,7 @@ namespace obnorix.gamescene
 		{
 			if (currentPopup != null)
 			{
+				if (setPopupActive != null) StopCoroutine(setPopupActive);
 				currentPopup.visible = false;
 				currentPopup.popup.SetActive(false);
 				currentPopup = null;
