@@ -1,5 +1,10 @@
 using System.Linq;
 using System.Text.RegularExpressions;
+using obnorix;
+using obnorix.gamescene;
+using strange.extensions.context.api;
+using strange.extensions.dispatcher.eventdispatcher.api;
+using UnityEngine;
 using Xunit;
 
 public class PuzzlePlayTests
@@ -170,5 +175,54 @@ public class PuzzlePlayTests
         Assert.DoesNotContain("gs_word_found", run.Substring(0, run.IndexOf("> drag 0 0 -1 0")));
         Assert.DoesNotContain("genericNotaWord", run);
         Assert.Contains("word=fog", After(run, "drag 0 0 -1 0"));
+    }
+
+    /// <summary>Views destroyed while the game plays on: their removed mediators hear none of the game's later
+    /// events (a cleared screen, a sound setting, a challenge screen), on the host's scene in this process.</summary>
+    [Fact]
+    public void DestroyedViewsHearNoLaterEvents()
+    {
+        GameData.DATA_STATE_DIRECTORY = HostRun.NewFolder();
+        Engine.BeginLoad();
+        var go = (GameObject)System.Reflection.Assembly.LoadFrom(HostRun.Built("host")).GetType("Host.Scene").GetMethod("LoadGame").Invoke(null, null);
+        Engine.EndLoad();
+        bool muted = GameData.MUTE_SFX;
+        try
+        {
+            Engine.RunFor(15);
+            var binder = ((GameRootContext)go.GetComponent<GameRoot>().context).injectionBinder;
+            var dispatcher = (IEventDispatcher)binder.GetInstance<IEventDispatcher>(ContextKeys.CONTEXT_DISPATCHER);
+            Engine.RunOnLoop(() => dispatcher.Dispatch(TransitionEvents.JUMP_TO_DAILY_PUZZLE_FROM_MAIN_MENU, 4));
+            Engine.RunFor(5);
+            var clueGrid = go.GetComponentInChildren<ClueGridView>(true);
+            var clueMeter = go.GetComponentInChildren<ClueMeterView>(true);
+            var topBar = go.GetComponentInChildren<TopBarView>(true);
+            var sounds = go.GetComponentInChildren<SoundsManagerView>(true);
+            bool mute = sounds.source.mute;
+            Assert.True(clueGrid.viewGameObject.activeSelf && clueMeter.viewGameObject.activeSelf && topBar.packTitleContainer.activeSelf);
+            foreach (Component view in new Component[] { clueGrid, clueMeter, topBar, sounds })
+                Object.Destroy(view.gameObject);
+            Engine.Frame();
+
+            GameData.MUTE_SFX = !mute;
+            binder.GetInstance<GameData>().gameMode = GameMode.GAME_MODE_MULTIPLAYER;
+            Engine.RunOnLoop(() =>
+            {
+                dispatcher.Dispatch(GameEvents.CLEAR_GAME_SCREEN);
+                dispatcher.Dispatch(GameEvents.UPDATE_SOUND_SETTINGS);
+                dispatcher.Dispatch(GameEvents.SHOW_MULTIPLAYER_GAME_INIT_SCREEN);
+            });
+            Engine.Frame();
+            Assert.True(clueGrid.viewGameObject.activeSelf);
+            Assert.True(clueMeter.viewGameObject.activeSelf);
+            Assert.Equal(mute, sounds.source.mute);
+            Assert.True(topBar.packTitleContainer.activeSelf);
+        }
+        finally
+        {
+            GameData.MUTE_SFX = muted;
+            Object.Destroy(go);
+            Engine.Frame();
+        }
     }
 }

@@ -36,9 +36,7 @@ namespace obnorix.gamescene
 		}
 
         /// <summary>
-        /// Listeners added here are removed in OnRemove; CLEAR_GAME_SCREEN and
-        /// REVEAL_MULTIPLAYER_WORD have no matching removal there, so keep both lists in step when
-        /// editing.
+        /// Listeners added here are removed in OnRemove, so keep both lists in step when editing.
         /// </summary>
         public override void OnRegister ()
 		{
@@ -471,8 +469,10 @@ namespace obnorix.gamescene
             dispatcher.RemoveListener(GameEvents.SHOW_CLUE, HandleShowClue);
             dispatcher.RemoveListener(GameEvents.BUILD_CLUE_GRID, HandleOnStartNewLevel);
             dispatcher.RemoveListener(GameEvents.WORD_HUNT_MODE_DONE, HandleOnStartNewLevel);
+            dispatcher.RemoveListener(GameEvents.CLEAR_GAME_SCREEN, HandleClearGameScreen);
             dispatcher.RemoveListener(GameEvents.REVEAL_TARGET_WORD, HandleOnRevealWord);
             dispatcher.RemoveListener(GameEvents.REVEAL_SECRET_WORD, HandleOnRevealSecretWord);
+            dispatcher.RemoveListener(GameEvents.REVEAL_MULTIPLAYER_WORD, HandleOnRevealMultiplayerWord);
             dispatcher.RemoveListener(GameEvents.HUNT_SECRET_WORD, HandleShowSecretWord);
             dispatcher.RemoveListener(TransitionEvents.SHOW_LEVEL_MENU_FROM_GAME, HandleShowLevelMenu);
         	dispatcher.RemoveListener(TransitionEvents.SHOW_LEVEL_MENU_FROM_PACK_MENU, HandleShowLevelMenu);

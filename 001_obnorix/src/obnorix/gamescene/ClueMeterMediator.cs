@@ -281,8 +281,7 @@ namespace obnorix.gamescene {
 		}
 
 		/// <summary>
-		/// CLEAR_GAME_SCREEN, LOAD_BONUS_CLUES, PLAY_CLUE_INCREMENT_PARTICLES and sigUpdateClues
-		/// have no matching removal here; keep both lists in step when editing.
+		/// Removes what OnRegister added; keep both lists in step when editing.
 		/// </summary>
 		public override void OnRemove ()
 		{
@@ -295,10 +294,14 @@ namespace obnorix.gamescene {
             dispatcher.RemoveListener(GameEvents.HIDE_WORD_LIST, HandleHideWordList);
             dispatcher.RemoveListener(GameEvents.FILL_UP_CLUE_METER, HandleFillUpClueMeter);
             dispatcher.RemoveListener(TutorialEvents.SHAKE_CLUE_BUTTON, HandleShakeClueButton);
+            dispatcher.RemoveListener(GameEvents.CLEAR_GAME_SCREEN, HandleClearGameScreen);
+            dispatcher.RemoveListener(GameEvents.LOAD_BONUS_CLUES, HandleBonusClues);
             dispatcher.RemoveListener(TransitionEvents.ANIMATE_CLUE_METER_IN, HandleInitTransition);
+            dispatcher.RemoveListener(GameEvents.PLAY_CLUE_INCREMENT_PARTICLES, HandleClueIncrement);
             
             view.sigUseClue.RemoveListener(HandleUseClue);
             view.sigShowVideo.RemoveListener(HandleShowVideo);
+            view.sigUpdateClues.RemoveListener(HandleUpdateClues);
             Debug.Log("ClueMeterView Mediator OnRemove");
 		}
 	}

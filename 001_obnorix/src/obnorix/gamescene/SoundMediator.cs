@@ -88,7 +88,6 @@ namespace obnorix.gamescene
 
 		public override void OnRemove()
 		{
-			// UPDATE_SOUND_SETTINGS is not removed here.
 			dispatcher.RemoveListener(CommandEvents.END_LEVEL_COMMAND+EventCommand.DONE, OnEndLevel);
 			dispatcher.RemoveListener(GameEvents.BUILD_GRID, OnBuildGrid);
 			dispatcher.RemoveListener(GameEvents.SHOW_CLUE, OnShowClue);
@@ -97,6 +96,7 @@ namespace obnorix.gamescene
 			dispatcher.RemoveListener(GameEvents.REVEAL_EXTRA_WORD, OnExtraWord);
 			dispatcher.RemoveListener(GameEvents.SHOW_WRONG_WORD, OnWrongWord);
 			dispatcher.RemoveListener(GameEvents.SELECT_TILES, OnTileSelected);
+			dispatcher.RemoveListener(GameEvents.UPDATE_SOUND_SETTINGS, UpdateSoundSettings);
 			Debug.Log("Sound Manager Mediator OnRemove");
 		}
 	}

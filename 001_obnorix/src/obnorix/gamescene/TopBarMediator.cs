@@ -229,11 +229,15 @@ namespace obnorix.gamescene
 
 		public override void OnRemove()
 		{
-			// The multiplayer listeners are left attached.
 			dispatcher.RemoveListener(GameEvents.REVEAL_TARGET_WORD, HandleOnRevealTargetWord);
 			dispatcher.RemoveListener(GameEvents.REVEAL_SECRET_WORD, HandleUpdateCount);
 			dispatcher.RemoveListener(GameEvents.REVEAL_EXTRA_WORD, HandleUpdateCount);
 			dispatcher.RemoveListener(GameEvents.BUILD_GRID, HandleBuildGrid);
+			dispatcher.RemoveListener(GameEvents.SHOW_MULTIPLAYER_GAME_INIT_SCREEN, HandleMultiplayerEvent);
+			dispatcher.RemoveListener(GameEvents.SHOW_MULTIPLAYER_GAME_LOADED, HandleMultiplayerEvent);
+			dispatcher.RemoveListener(GameEvents.SHOW_MULTIPLAYER_GAME_CREATED, HandleMultiplayerEvent);
+			dispatcher.RemoveListener(GameEvents.START_MULTIPLAYER_CHALLENGE, HandleMultiplayerEvent);
+			dispatcher.RemoveListener(CommandEvents.START_LOADED_MULTIPLAYER_GAME_COMMAND, HandleMultiplayerEvent);
 			dispatcher.RemoveListener(TransitionEvents.SHOW_MAIN_MENU_FROM_PACK_MENU, HandleReset);
 			view.sigShowWordList.RemoveListener(HandleShowWordList);
 			view.wordCountPopup.sigDiamondAchieved.RemoveListener(HandleDiamondRating);
