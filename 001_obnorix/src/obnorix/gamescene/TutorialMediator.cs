@@ -314,6 +314,8 @@ namespace obnorix.gamescene
 			dispatcher.RemoveListener(TutorialEvents.SHOW_CLUE_REVEALED_TUTORIAL, HandleTutorialNotification);
 			dispatcher.RemoveListener(TutorialEvents.SHOW_VIDEO_TUTORIAL, HandleTutorialNotification);
 			dispatcher.RemoveListener(TutorialEvents.SHOW_REPEAT_WORD_TUTORIAL, HandleTutorialNotification);
+			dispatcher.RemoveListener(TutorialEvents.SHOW_REPEAT_WORD_REMINDER, HandleTutorialNotification);
+			dispatcher.RemoveListener(TutorialEvents.SHOW_CLUE_REMINDER, HandleTutorialNotification);
 			dispatcher.RemoveListener(TutorialEvents.WORDFACE_TUTORIAL, HandleTutorialNotification);
 			dispatcher.RemoveListener(TutorialEvents.SHOW_WORD_HUNT_BONUS_TUTORIAL, HandleTutorialNotification);
 			dispatcher.RemoveListener(GameEvents.SHOW_MAIN_MENU, HandleInitTutorial);
