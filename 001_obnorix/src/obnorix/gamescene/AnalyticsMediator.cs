@@ -24,8 +24,6 @@ namespace obnorix.gamescene
         {
             UnityEngine.Debug.Log("Create Analytics Manager Mediator");
 
-            // The six listeners added here are not removed in OnRemove, which only removes
-            // handlers for other events.
             dispatcher.AddListener(TrackEvents.TRACK_EVENT, HandleTrackEventNoParams);
             dispatcher.AddListener(TrackEvents.TRACK_EVENT_DICTIONARY, HandleTrackEventWithDictionary);
             dispatcher.AddListener(TrackEvents.TRACK_EVENT_INT, HandleTrackEventInt);
@@ -221,6 +219,13 @@ namespace obnorix.gamescene
 
         public override void OnRemove()
         {
+            dispatcher.RemoveListener(TrackEvents.TRACK_EVENT, HandleTrackEventNoParams);
+            dispatcher.RemoveListener(TrackEvents.TRACK_EVENT_DICTIONARY, HandleTrackEventWithDictionary);
+            dispatcher.RemoveListener(TrackEvents.TRACK_EVENT_INT, HandleTrackEventInt);
+            dispatcher.RemoveListener(TrackEvents.TRACK_EVENT_FLOAT, HandleTrackEventFloat);
+            dispatcher.RemoveListener(TrackEvents.TRACK_EVENT_STRING, HandleTrackEventString);
+            dispatcher.RemoveListener(TrackEvents.TRACK_BONUS_CLUES, HandleBonusClue);
+
             dispatcher.RemoveListener(CommandEvents.END_LEVEL_COMMAND + strange.extensions.command.impl.EventCommand.DONE, HandleEndLevel);
             dispatcher.RemoveListener(CommandEvents.START_LEVEL_COMMAND, HandleNewGrid);
 
