@@ -598,14 +598,27 @@ namespace obnorix.gamescene
 
             this.dispatcher.RemoveListener(GameEvents.SHOW_MAIN_MENU, this.HandleInit);
 
+			this.dispatcher.RemoveListener(InputEvents.HANDLE_OS_BACK, this.HandleOSBack);
+			this.dispatcher.RemoveListener(GameEvents.QUIT_CHALLENGE, this.HandleQuitChallenge);
+
+            this.dispatcher.RemoveListener(GameEvents.SHOW_MULTIPLAYER_RESULT_GROWL, this.HandleMultiplayerResultGrowl);
+
+            this.dispatcher.RemoveListener(TransitionEvents.SHOW_MAIN_MENU_FROM_PRELOADER, this.HandleShowGrowl);
+            this.dispatcher.RemoveListener(TransitionEvents.SHOW_MAIN_MENU_FROM_PACK_MENU, this.HandleShowGrowl);
+            this.dispatcher.RemoveListener(TransitionEvents.SHOW_MAIN_MENU_FROM_GAME, this.HandleShowGrowl);
+            this.dispatcher.RemoveListener(TransitionEvents.GO_BACK_TO_MAIN_MENU_FROM_MULTIPLAYER, this.HandleShowGrowl);
+
             view.sigLoadedMultiplayerData.RemoveListener(HandleNewMultiplayerData); 
             view.sigMultiplayerTimerComplete.RemoveListener(HandleMultiplayerRoundTimeOut);
 			view.sigOnlineStatusChange.RemoveListener(HandleOnlineStatusChange);
 
+            view.createGameScreen.actionButton.sigPressed.RemoveListener(HandleCreateMultiplayer);
+            view.createGameScreen.backButton.sigPressed.RemoveListener(HandleQuitChallenge);
             view.loadedGameScreen.actionButton.sigPressed.RemoveListener(HandlePlayLoadedMultiplayer);
             view.loadedGameScreen.backButton.sigPressed.RemoveListener(HandleQuitChallenge);
 			view.finalResultScreen.actionButton.sigPressed.RemoveListener (HandleShareAgain);
 			view.finalResultScreen.backButton.sigPressed.RemoveListener (HandleQuitFinalResultScreen);
+            view.growlButton.sigPressed.RemoveListener(HandleResultGrowlAction);
 		}
 	}
 }
