@@ -542,25 +542,34 @@ namespace obnorix.gamescene
         public override void OnRemove()
         {
             Debug.Log("Game View Mediator OnRemove");
-            // Only some of the listeners added in OnRegister are removed here; the rest stay
-            // attached to the dispatcher after removal.
             dispatcher.RemoveListener(CommandEvents.START_LEVEL_COMMAND, HandleLoadLevel);
             dispatcher.RemoveListener(PreloadEvents.INIT_PRELOAD, HandleInitPreload);
             dispatcher.RemoveListener(PreloadEvents.UPDATE_PRELOAD_PROGRESS, HandleUpdatePreloadProgress);
             dispatcher.RemoveListener(GameEvents.BUILD_GRID, HandleNewLevel);
             dispatcher.RemoveListener(GameEvents.SHOW_MAIN_MENU, HandleShowPlay);
             dispatcher.RemoveListener(TransitionEvents.ANIMATE_CLUE_METER_IN, HandleAnimateGameIn);
+            dispatcher.RemoveListener(CommandEvents.START_LOADED_MULTIPLAYER_GAME_COMMAND, HandleStartLoadedMultiplayerGame);
+            dispatcher.RemoveListener(GameEvents.MOTD_ACTION_CHALLENGE, HandleCreateChallenge);
 
             dispatcher.RemoveListener(TransitionEvents.SHOW_MAIN_MENU_FROM_PRELOADER, HandleShowMainMenu);
             dispatcher.RemoveListener(TransitionEvents.SHOW_MAIN_MENU_FROM_PACK_MENU, HandleShowBackToMainMenu);
 
+            dispatcher.RemoveListener(TransitionEvents.GO_BACK_TO_MAIN_MENU, HandleGoBack);
+            dispatcher.RemoveListener(TransitionEvents.GO_BACK_TO_MAIN_MENU_FROM_MULTIPLAYER, HandleGoBackFromMultiplayer);
+            dispatcher.RemoveListener(TransitionEvents.SHOW_MAIN_MENU_FROM_GAME, HandleGoBackFromGame);
+
             dispatcher.RemoveListener(GameEvents.SHOW_MULTIPLAYER_RESULT, HandleMultiplayerResult);
+            dispatcher.RemoveListener(GameEvents.SHOW_MULTIPLAYER_GAME_LOADED, HandleShowMultiplayerGame);
+            dispatcher.RemoveListener(ErrorEvents.MULTIPLAYER_FAILED_TO_CREATE_GAME, HandleCreateChallengeError);
+            dispatcher.RemoveListener(ErrorEvents.MULTIPLAYER_FAILED_TO_LOAD_GAME, HandleLoadChallengeError);
+            dispatcher.RemoveListener(ErrorEvents.MULTIPLAYER_FAILED_TO_SEND_SCORE, HandleSubmitScoreError);
 
             view.mainMenuView.playButton.sigPressed.RemoveListener(HandlePlaySingle);
             view.mainMenuView.settingsButton.sigPressed.RemoveListener(HandleShowSettings);
             view.backButton.sigPressed.RemoveListener(HandleGoBack);
             view.mainMenuView.shareButton.sigPressed.RemoveListener(HandleShareGame);
             view.mainMenuView.dailyPuzzleButton.sigPressed.RemoveListener(HandleLoadDailyPuzzle);
+            view.mainMenuView.challengeButton.sigPressed.RemoveListener(HandleCreateChallenge);
         }
     }
 }
