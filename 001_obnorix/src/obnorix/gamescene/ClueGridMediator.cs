@@ -393,7 +393,7 @@ namespace obnorix.gamescene
 					index++;
                 }
                   
-                GameRoot.DelayAndCall(gridData.clueTiles.Count * duration, () => {
+                GameRoot.DelayAndCall(0.25f + gridData.clueTiles.Count * duration, () => {
 	                dispatcher.Dispatch(CommandEvents.GET_NEXT_SECRET_WORD_COMMAND);
 				});
             }
