@@ -183,8 +183,13 @@ public class PuzzlePlayTests
     public void DestroyedViewsHearNoLaterEvents()
     {
         GameData.DATA_STATE_DIRECTORY = HostRun.NewFolder();
+        // The host's scene keeps its scene-level views for the process, so a second scene here starts without
+        // them: each in-process scene starts and ends with that list clear.
+        var scene = System.Reflection.Assembly.LoadFrom(HostRun.Built("host")).GetType("Host.Scene");
+        var sceneLevel = (System.Collections.IList)scene.GetField("sceneLevel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+        sceneLevel.Clear();
         Engine.BeginLoad();
-        var go = (GameObject)System.Reflection.Assembly.LoadFrom(HostRun.Built("host")).GetType("Host.Scene").GetMethod("LoadGame").Invoke(null, null);
+        var go = (GameObject)scene.GetMethod("LoadGame").Invoke(null, null);
         Engine.EndLoad();
         bool muted = GameData.MUTE_SFX;
         try
@@ -223,6 +228,7 @@ public class PuzzlePlayTests
             GameData.MUTE_SFX = muted;
             Object.Destroy(go);
             Engine.Frame();
+            sceneLevel.Clear();
         }
     }
 }
