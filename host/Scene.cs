@@ -109,6 +109,7 @@ namespace Host
 
         public static GameObject LoadGame()
         {
+            sceneLevel.Clear();
             var root = Root();
             foreach (var name in GameObjects)
             {
