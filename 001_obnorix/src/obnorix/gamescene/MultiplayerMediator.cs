@@ -465,11 +465,11 @@ namespace obnorix.gamescene
 
         private void HandleShowNewGame()
         {
-            // The total time is split into minutes and seconds. For example, 90 gives "1:30";
-            // seconds below 10 are not zero-padded, so 65 gives "1:5".
+            // The total time is split into minutes and seconds. For example, 90 gives "1:30" and
+            // 65 gives "1:05".
             int secs = MultiplayerView.GAME_TIME % 60;
             int min = MultiplayerView.GAME_TIME / 60;
-            this.view.multiplayer_timer.text = min + ":" + secs;
+            this.view.multiplayer_timer.text = min + ":" + secs.ToString("00");
         }
         
 		private void HandleUpdateScore()

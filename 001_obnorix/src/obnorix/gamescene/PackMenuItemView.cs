@@ -187,6 +187,8 @@ namespace obnorix.gamescene {
 			if(data.locked && !PuzzleData.UNLOCK_ALL) {
 				return;
 			}
+			// A press still animating is finished first, so each press scales from the full size.
+			transform.DOComplete();
 			var localScale = transform.localScale;
 			localScale = localScale*0.9f;
 			// Shrinks to 90% and back over two 0.05 s loops; the selection is sent only after the
